@@ -1,0 +1,45 @@
+namespace ZALVOVAN
+{
+	/// <summary>
+	/// Reads data from an address into a word device; only the source may be a constant.
+	/// </summary>
+	internal class FNC_GETD : ApplicationInstructionInfo
+	{
+		private const PLCEnums.InstructionType validType = PLCEnums.InstructionType.BlockX_Register;
+		private const int NUM_OF_OPERANDS = 2;
+		private const int wordSteps = 5;
+		private const int doubleWordSteps = 9;
+		public FNC_GETD(string[] instructionWords, PLCEnums.InstructionType insType)
+		{
+			set_valid_instruction_type(PLCEnums.InstructionType.BlockX_Register);
+			initialize(instructionWords, insType, NUM_OF_OPERANDS);
+			// Two operands give 5 steps in word form and 9 in double-word form.
+			_steps = is_double_word(insType) ? doubleWordSteps : wordSteps;
+		}
+		protected override void validate_operand_types()
+		{
+			for (int current_operand = 1; current_operand <= _number_of_operands; current_operand++)
+			{
+				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
+				PLCEnums.IOType valid_type = (PLCEnums.IOType)0;
+				PLCEnums.IOType current_type = ioInfo.GetIOType();
+				int index = current_operand - 1;
+
+				_io_name_words[index] = ioInfo.GetIOName();
+				switch (current_operand)
+				{
+					case 1: //(S) head address of operand from which data is to be read (32-bit access)
+						valid_type = PLCEnums.IOType.Word
+							| PLCEnums.IOType.VariableConstant;
+						break;
+
+					case 2: //(D) storage location for the data (32-bit access)
+						// Destination must be a word device; constants and timers are refused.
+						valid_type = PLCEnums.IOType.Word;
+						break;
+				}
+				validate_io_type(current_type, valid_type, current_operand - 1);
+			}
+		}
+	} //class
+} //namespace

@@ -1,0 +1,55 @@
+namespace ZALVOVAN
+{
+	/// <summary>
+	/// Sums data from a source into a destination; the destination must be writable, so constants
+	/// and digit input X are refused.
+	/// </summary>
+	internal class FNC_SUM : ApplicationInstructionInfo
+	{
+		private const PLCEnums.InstructionType validType = PLCEnums.InstructionType.BlockX_Register;
+		private const int NUM_OF_OPERANDS = 2;
+		private const int wordSteps = 5;
+		private const int doubleWordSteps = 9;
+
+		public FNC_SUM(string[] instructionWords, PLCEnums.InstructionType insType)
+		{
+			set_valid_instruction_type(PLCEnums.InstructionType.BlockX_Register);
+			initialize(instructionWords, insType, NUM_OF_OPERANDS);
+			// Two operands give 5 steps in word form and 9 in double-word form.
+			_steps = is_double_word(insType) ? doubleWordSteps : wordSteps;
+		}
+		protected override void validate_operand_types()
+		{
+			for (int current_operand = 1; current_operand <= _number_of_operands; current_operand++)
+			{
+				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
+				PLCEnums.IOType valid_type = (PLCEnums.IOType)0;
+				PLCEnums.IOType current_type = ioInfo.GetIOType();
+				
+				_io_name_words[current_operand - 1] = ioInfo.GetIOName();
+				switch (current_operand)
+				{
+					case 1: //(S) head address of operand from which data is to be read (32 bit access)
+						valid_type = PLCEnums.IOType.TimerT
+							| PLCEnums.IOType.CounterC
+							| PLCEnums.IOType.Word
+							| PLCEnums.IOType.IndexRegister
+							| PLCEnums.IOType.DigitInputX
+							| PLCEnums.IOType.DigitOutput
+							| PLCEnums.IOType.VariableConstant;
+						break;
+
+					case 2: //(D) head address of storage location for result of calculation (32 bit access)
+						// The same set as the source minus digit input X and constants.
+						valid_type = PLCEnums.IOType.TimerT
+							| PLCEnums.IOType.CounterC
+							| PLCEnums.IOType.Word
+							| PLCEnums.IOType.IndexRegister
+							| PLCEnums.IOType.DigitOutput;
+						break;
+				}
+				validate_io_type(current_type, valid_type, current_operand - 1);
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+using PRIDERIO.Others;
+using PRIDERIO.Compiler;
+
+namespace PRIDERIO.Connectors.Modules
+{
+    public enum FindAction
+    {
+        FIND_NEXT, FIND_UPWARD, REPLACE_ONCE, REPLACE_ALL
+    }
+}

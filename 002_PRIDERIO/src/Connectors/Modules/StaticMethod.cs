@@ -1,0 +1,17 @@
+using System.Media;
+using System.CodeDom.Compiler;
+using System.Resources;
+using System.Windows.Forms;
+using ZALVOVAN;
+
+namespace PRIDERIO.Connectors.Modules
+{
+    public static class StaticMethod
+    {
+		public static bool IsValidVariableName(string variableName)
+		{
+			// Asks the C# provider, so C# keywords such as "class" are rejected.
+			return CodeDomProvider.CreateProvider("C#").IsValidIdentifier(variableName);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace PRIDERIO.Others
+{
+    public enum ConnectType
+    {
+        NULL,
+        SERIAL,
+        PARALLEL
+    }
+}

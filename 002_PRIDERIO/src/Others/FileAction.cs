@@ -1,0 +1,10 @@
+namespace PRIDERIO.Others
+{
+    public enum FileAction
+    {
+        SAVE,
+        LOAD,
+        NEW,
+        CLOSE_PROJECT
+    }
+}

@@ -1,0 +1,10 @@
+namespace PRIDERIO.Others
+{
+    public enum NameType
+    {
+        NULL,
+        INPUT,
+        OUTPUT,
+        REGISTER
+    }
+}

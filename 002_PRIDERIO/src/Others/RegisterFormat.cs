@@ -1,0 +1,10 @@
+namespace PRIDERIO.Others
+{
+    public enum RegisterFormat
+    {
+        NULL,
+        DECIMAL,
+        HEXIMAL,
+        BINARY
+    }
+}
