@@ -283,7 +283,7 @@ namespace ZALVOVAN
 
         protected static bool is_double_word(PLCEnums.InstructionType insType)
         {
-            return insType == PLCEnums.InstructionType.Pulse || insType == PLCEnums.InstructionType.PulseDouble;
+            return insType == PLCEnums.InstructionType.Double || insType == PLCEnums.InstructionType.PulseDouble;
         }
 
         /// <summary>

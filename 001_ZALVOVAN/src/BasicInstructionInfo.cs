@@ -43,6 +43,11 @@ namespace ZALVOVAN
             string[] words = PLCUtilities.SplitStringByWhiteSpace(instruction.ToUpper());
 
             int index = get_basic_instruction_index(words[0]);
+            // A pointer label alone on its line (P0, I001) is its own instruction.
+            if (index < 0 && words.Length == 1 && is_pointer_label(words[0]))
+            {
+                return new BSC_POINTER(words);
+            }
             if (index < 0)
             {
                 throw new InvalidBasicInstructionException(string.Format("Not a basic instruction: {0}", instruction));
@@ -92,6 +97,18 @@ namespace ZALVOVAN
         private static bool is_pointer(PLCEnums.IOType ioType)
         {
             return ioType == PLCEnums.IOType.I || ioType == PLCEnums.IOType.P;
+        }
+
+        private static bool is_pointer_label(string word)
+        {
+            try
+            {
+                return is_pointer(new GeneralIOInfo(word).GetIOType());
+            }
+            catch (InvalidIOException)
+            {
+                return false;
+            }
         }
 
         private static int get_basic_instruction_index(string commandName)

@@ -1,4 +1,3 @@
-using PLCEnums = ZALVOVAN.PLCEnums;
 
 namespace ZALVOVAN
 {

@@ -12,8 +12,8 @@ namespace ZALVOVAN
         protected IGetIOInfo ioInfo;
 
         /// <summary>
-        /// Operand types with no generator, such as V or Z, reach the default case and throw a
-        /// plain Exception.
+        /// Operand types with no generator, such as a V/Z-modified operand, reach the default case
+        /// and throw a plain Exception.
         /// </summary>
         public static IOCodeGenerator CreateIOCodeGenerator(string IOName, bool isDword)
         {
@@ -37,6 +37,10 @@ namespace ZALVOVAN
                     break;
                 case PLCEnums.IOType.D:
                     codeGenerator = new RegisterCodeGenerator(ioInfo, isDword);
+                    break;
+                case PLCEnums.IOType.V:
+                case PLCEnums.IOType.Z:
+                    codeGenerator = new VZCodeGenerator(ioInfo, isDword);
                     break;
                 case PLCEnums.IOType.P:
                     codeGenerator = new SubPointerCodeGenerator(ioInfo, isDword);

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ZALVOVAN
 {
     /// <summary>
@@ -822,6 +824,94 @@ namespace ZALVOVAN
                 }
 
                 this.validate_io_type(currentIOType, validIOType, i - 1);
+            }
+        }
+    }
+
+    /// <summary>
+    /// One PLC instruction, parsed and checked. Basic instructions and pointer labels are built by
+    /// BasicInstructionInfo, the others by ApplicationInstructionInfo; an invalid instruction
+    /// throws from there with a message that names what is wrong.
+    /// </summary>
+    public class Instruction
+    {
+        /// <summary>
+        /// "BSC_" plus the mnemonic. The position of the first eleven decides the device kind
+        /// (PLCUtilities.InstructionInfoGetter); the rest take no operand (BSC_ONEWORD).
+        /// </summary>
+        public static List<string> PLCBasicInstructionList = new List<string>()
+        {
+            "BSC_LD", "BSC_LDI", "BSC_AND", "BSC_ANI", "BSC_OR", "BSC_ORI",
+            "BSC_OUT", "BSC_SET", "BSC_RST", "BSC_MC", "BSC_MCR",
+            "BSC_END", "BSC_ANB", "BSC_ORB", "BSC_MPS", "BSC_MRD", "BSC_MPP", "BSC_FASTEND", "BSC_NOP"
+        };
+
+        /// <summary>
+        /// "FNC_" plus the mnemonic, at its API number. Numbers with no function hold null, which
+        /// no name matches.
+        /// </summary>
+        public static List<string> PLCApplicationFunctionList = create_application_function_list();
+
+        private readonly IGetInstructionInfo _instruction_info;
+
+        public Instruction(string instruction)
+        {
+            if (instruction.IsNullOrWhite())
+            {
+                throw new InvalidPLCInstruction("Instruction is empty. ");
+            }
+
+            string functionName = PLCUtilities.GetFunctionName(instruction.ToUpper());
+            if (!PLCUtilities.is_basic_instruction(functionName) && PLCUtilities.is_app_instruction(functionName))
+            {
+                _instruction_info = ApplicationInstructionInfo.CreateInstructionInfo(instruction);
+            }
+            else
+            {
+                _instruction_info = BasicInstructionInfo.CreateInstructionInfo(instruction);
+            }
+        }
+
+        public string InstructionString => _instruction_info.GetString();
+
+        public int Steps => _instruction_info.GetSteps();
+
+        public string[] Words => PLCUtilities.GetInstructionWords(InstructionString);
+
+        /// <summary>
+        /// The machine code in hex words, e.g. "20000400" for LD X0.
+        /// </summary>
+        public string GetCode() => _instruction_info.GetCode();
+
+        private static List<string> create_application_function_list()
+        {
+            var list = new List<string>(new string[257]);
+            string[] first = { "CJ", "CALL", "SRET", "IRET", "EI", "DI", "FEND", "WDT", "FOR", "NEXT",
+                "CMP", "ZCP", "MOV", "SMOV", "CML", "BMOV", "FMOV", "XCH", "BCD", "BIN",
+                "ADD", "SUB", "MUL", "DIV", "INC", "DEC", "WAND", "WOR", "WXOR", "NEG",
+                "ROR", "ROL", "RCR", "RCL", "SFTR", "SFTL", "WSFR", "WSFL", "SFWR", "SFRD",
+                "ZRST", "DECO", "ENCO", "SUM", "BON" };
+            add_functions(list, 0, first);
+            add_functions(list, 89, "PLS", "LDP", "LDF", "ANDP", "ANDF", "ORP", "ORF", "TMR", "CNT");
+            list[99] = "FNC_PLF";
+            // 215 to 223 are logic contacts, 224 to 246 comparison contacts; 227, 231, 235, 239
+            // and 243 stay empty.
+            string[] heads = { "LD", "AND", "OR" };
+            for (int i = 0; i < heads.Length; i++)
+            {
+                add_functions(list, 215 + i * 3, heads[i] + "&", heads[i] + "|", heads[i] + "^");
+                add_functions(list, 224 + i * 8, heads[i] + "=", heads[i] + ">", heads[i] + "<");
+                add_functions(list, 228 + i * 8, heads[i] + "<>", heads[i] + "<=", heads[i] + ">=");
+            }
+            add_functions(list, 247, "SETD", "GETD", "SETB", "GETB", "CLRB", "AXM", "ROT", "CSUB", "AXMA", "AXMI");
+            return list;
+        }
+
+        private static void add_functions(List<string> list, int apiIndex, params string[] names)
+        {
+            for (int i = 0; i < names.Length; i++)
+            {
+                list[apiIndex + i] = "FNC_" + names[i];
             }
         }
     }

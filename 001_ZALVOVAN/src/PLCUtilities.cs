@@ -18,7 +18,7 @@ namespace ZALVOVAN
                 is_word_pulse(functionNameOrInstructionString) ||
                 is_double_word_pulse(functionNameOrInstructionString) ||
                 special_functions.Contains(functionNameOrInstructionString) ||
-                Instruction.PLCBasicInstructionList.Contains(functionNameOrInstructionString);
+                Instruction.PLCBasicInstructionList.Contains("BSC_" + functionNameOrInstructionString);
         }
 
         public static PLCEnums.InstructionType GetInstructionType(string functionNameOrInstructionString)
@@ -28,7 +28,7 @@ namespace ZALVOVAN
             // application function is therefore classed as Word, even if it starts with D or ends
             // with P.
             if (is_word(functionNameOrInstructionString) ||
-                Instruction.PLCBasicInstructionList.Contains(functionNameOrInstructionString))
+                Instruction.PLCBasicInstructionList.Contains("BSC_" + functionNameOrInstructionString))
             {
                 return PLCEnums.InstructionType.Word;
             }

@@ -60,6 +60,12 @@ namespace ZALVOVAN
                 case 'P':
                     ioInfo = new P_IOType(IOName);
                     break;
+                case 'V':
+                    ioInfo = new VIOType(IOName);
+                    break;
+                case 'Z':
+                    ioInfo = new ZIOType(IOName);
+                    break;
                 case 'N':
                     ioInfo = new N_IOType(IOName);
                     break;

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using PRIDERIO.Connectors.Modules;
 using PRIDERIO.Utilities;
-using PLCInstruction;
 
 namespace PRIDERIO.Compiler
 {

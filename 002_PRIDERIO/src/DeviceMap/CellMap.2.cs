@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Linq;
 using ZALVOVAN;
-using PRIDERIO.Current.DataModel;
 using Newtonsoft.Json;
 
 namespace PRIDERIO.DeviceMap

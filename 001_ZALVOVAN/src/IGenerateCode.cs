@@ -1,0 +1,7 @@
+namespace ZALVOVAN
+{
+    public interface IGenerateCode
+    {
+        string GenerateCode();
+    }
+}
