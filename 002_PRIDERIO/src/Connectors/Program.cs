@@ -9,7 +9,7 @@ namespace PRIDERIO.Connectors {
         /// </summary>
         private const string CLIPBOARD_TMP_FILENAME = "TCB.tmp";
 
-        static string clipboardPath = Application.StartupPath + "\\" + CLIPBOARD_TMP_FILENAME;
+        internal static string clipboardPath = Application.StartupPath + "\\" + CLIPBOARD_TMP_FILENAME;
 
         /// <summary>
         /// 應用程式的主要進入點。

@@ -62,7 +62,13 @@ namespace PRIDERIO.Debug
         }
         public int GetValue(string IOName)
         {
-
+            foreach (DeviceDebugInfo info in deviceDebugInfos)
+            {
+                if (info.Name == IOName)
+                {
+                    return info.Value;
+                }
+            }
             return 0;
         }
     }
