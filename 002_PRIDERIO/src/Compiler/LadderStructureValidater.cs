@@ -35,14 +35,15 @@ namespace PRIDERIO.Compiler
                 throw new NullReferenceException("Null cellmap");
             if (_cell_map.IsEmpty())
                 return;
-            // Becomes true at the first valid END; from then on every remaining row must be empty.
+            // Becomes true at the first valid END; from then on every remaining row outside a
+            // labelled function must be empty.
             var program_completed = false;
             var function_infos = new List<SubFunctionInfo>();
             var main_func = new SubFunctionInfo("MAIN", 0);
             function_infos.Add(main_func);
             for (int row = 0; row <= _cell_map.LastRow; row++)
             {
-                if (program_completed)
+                if (program_completed && function_infos.Last() == main_func && string.IsNullOrWhiteSpace(_cell_map.RowAt(row).LeftLabel))
                 {
                     validate_empty_row(row);
                 }
@@ -56,6 +57,10 @@ namespace PRIDERIO.Compiler
                 check_left_label(row, ref function_infos);
                 check_end_type_instruction(row, ref main_func, ref program_completed, ref function_infos);
             }
+            // MAIN must end with END, and the last function with its return instruction.
+            var last_function = function_infos.Last();
+            if (!last_function.Validate())
+                throw_invalid_function_declaration_exception(string.Format("Function '{0}' at row {1} is not completed.", last_function.FunctionName, last_function.Start));
         }
 
         private void validate_empty_row(int row)

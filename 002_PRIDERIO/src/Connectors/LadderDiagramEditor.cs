@@ -360,6 +360,7 @@ namespace PRIDERIO.Connectors
         /// </summary>
         private void do_task(IDoTask task)
         {
+            EditTask.SetEnvironment(_cell_map);
             task.Do();
             _undo_tasks.Push(task);
             _redo_tasks.Clear();
@@ -374,6 +375,7 @@ namespace PRIDERIO.Connectors
                 return;
             }
             IDoTask task = _undo_tasks.Pop();
+            EditTask.SetEnvironment(_cell_map);
             task.Undo();
             _redo_tasks.Push(task);
             LastActivity = ActivityType.UNDO;
@@ -387,6 +389,7 @@ namespace PRIDERIO.Connectors
                 return;
             }
             IDoTask task = _redo_tasks.Pop();
+            EditTask.SetEnvironment(_cell_map);
             task.Do();
             _undo_tasks.Push(task);
             LastActivity = ActivityType.REDO;

@@ -11,6 +11,7 @@ namespace PRIDERIO.DeviceMap
     /// One grid row of NUMBER_OF_COLUMN cells plus a vertical-link flag per column. A row holds
     /// either devices or a comment, never both.
     /// </summary>
+    [Serializable]
     public class RowInfo
     {
         public static readonly int NUMBER_OF_COLUMN = 10;

@@ -22,6 +22,7 @@ namespace PRIDERIO.DeviceMap
     /// DeviceInfo readDevice = cellMap.DeviceAt( position );
     /// bool hasVerticalLink = cellMap.VerticalLinkAt( position );
     /// </summary>
+    [Serializable]
     public class CellMap
     {
         #region Event handling
@@ -42,6 +43,7 @@ namespace PRIDERIO.DeviceMap
         /// <summary>
         ///  Will be triggered when the state of the cell map changed.
         /// </summary>
+        [field: NonSerialized]
         public event EventHandler<DeviceChangedEventArgs> CellMapChanged;
         /// <summary>
         /// Action which occurs the device changed event.

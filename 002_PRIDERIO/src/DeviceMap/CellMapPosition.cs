@@ -5,6 +5,7 @@ namespace PRIDERIO.DeviceMap
     /// <summary>
     /// Represents the row, column value of a cell map position.
     /// </summary>
+    [Serializable]
     public class CellMapPosition
     {
         /// <summary>

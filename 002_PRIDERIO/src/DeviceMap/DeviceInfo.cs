@@ -15,6 +15,7 @@ namespace PRIDERIO.DeviceMap
     /// instruction of the device. Finally the device state is used to help
     /// maintain the GUI controls in their updated state.
     /// </summary>
+    [Serializable]
     public class DeviceInfo
     {
         /// <summary>

@@ -15,7 +15,7 @@ namespace PRIDERIO.OpenSave
         }
 
         /// <summary>
-        /// Any read or parse failure, including a missing file, is wrapped in JsonSaveFileException
+        /// Any read or parse failure, including a missing file, is wrapped in JsonOpenFileException
         /// along with the path.
         /// </summary>
         public SaveLadderObject Open()
@@ -34,7 +34,7 @@ namespace PRIDERIO.OpenSave
             }
             catch (Exception ex)
             {
-                throw new JsonSaveFileException(string.Format("Cannot open file. File path: {0}", OpenFilePath), ex);
+                throw new JsonOpenFileException(string.Format("Cannot open file. File path: {0}", OpenFilePath), ex);
             }
         }
 

@@ -498,6 +498,7 @@ namespace PRIDERIO.Others
                         return true;
                     case BlockType.OR_BLOCK:
                     case BlockType.AND_BLOCK:
+                    case BlockType.MPS_BLOCK:
                         return Children.Any(child => child.have_output_in_descendant());
                 default:
                     return false;
