@@ -282,7 +282,7 @@ namespace PRIDERIO.FindReplace
 
             for (int row = 0; row < _cell_map.NumberOfRows; row++)
             {
-                for (int col = 0; col < _most_right_column; )
+                for (int col = 0; col <= _most_right_column; )
                 {
 
                     var device = _cell_map.DeviceAt(new CellMapPosition(row, col));
