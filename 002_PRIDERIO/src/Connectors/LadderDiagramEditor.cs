@@ -110,6 +110,11 @@ namespace PRIDERIO.Connectors
             get { return _recent_files; }
         }
 
+        public MonitorDebug Monitor
+        {
+            get { return _monitor; }
+        }
+
         public bool IsMonitoring
         {
             get { return _monitor_timer.Enabled; }
@@ -1185,6 +1190,9 @@ namespace PRIDERIO.Connectors
                     Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill,
                     Font = new Font(FontFamily.GenericMonospace, 10f), Text = text.Replace("\n", Environment.NewLine).Replace("\r\r", "\r"), WordWrap = false
                 });
+                var close = new Button { Text = "Close", Dock = DockStyle.Bottom, DialogResult = DialogResult.Cancel };
+                form.Controls.Add(close);
+                form.CancelButton = close;
                 form.ShowDialog(this);
             }
         }
@@ -1201,7 +1209,8 @@ namespace PRIDERIO.Connectors
                 _find_form.Activate();
                 return;
             }
-            _find_form = new Form { Text = "Find / Replace", ClientSize = new Size(420, 110), FormBorderStyle = FormBorderStyle.FixedToolWindow, Owner = this };
+            _find_form = new Form { Text = "Find / Replace", ClientSize = new Size(420, 110), FormBorderStyle = FormBorderStyle.FixedToolWindow, Owner = this,
+                StartPosition = FormStartPosition.Manual, Location = new Point(Right + 4, Top) };
             var findBox = new TextBox { Left = 90, Top = 10, Width = 320 };
             var replaceBox = new TextBox { Left = 90, Top = 40, Width = 320 };
             _find_form.Controls.Add(new Label { Text = "Find", Left = 10, Top = 13, Width = 75 });
