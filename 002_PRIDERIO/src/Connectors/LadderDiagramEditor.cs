@@ -905,6 +905,22 @@ namespace PRIDERIO.Connectors
 
         #endregion
 
+        #region Instruction list to ladder
+
+        /// <summary>
+        /// Builds the ladder from an instruction list, one instruction per line, and puts it in
+        /// place of the current ladder. An invalid line throws with its line number and keeps the
+        /// current ladder.
+        /// </summary>
+        public void OpenInstructionList(string filePath)
+        {
+            CellMap cellMap = new STLToLadderConverter(File.ReadAllLines(filePath)).Convert();
+            _device_repository.ClearAllComments();
+            set_ladder(cellMap, string.Empty);
+        }
+
+        #endregion
+
         #region Monitor
 
         public void SetPort(string portName, int baudrate)
@@ -1031,6 +1047,7 @@ namespace PRIDERIO.Connectors
             file.DropDownItems.Add(item("&Open...", Keys.Control | Keys.O, () => on_open()));
             file.DropDownItems.Add(item("&Save", Keys.Control | Keys.S, () => on_save(false)));
             file.DropDownItems.Add(item("Save &As...", Keys.Control | Keys.Shift | Keys.S, () => on_save(true)));
+            file.DropDownItems.Add(item("Open &instruction list...", Keys.Control | Keys.I, () => on_open_instruction_list()));
             file.DropDownItems.Add(_recent_menu);
             file.DropDownItems.Add(item("E&xit", Keys.Alt | Keys.F4, () => Close()));
 
@@ -1087,7 +1104,8 @@ namespace PRIDERIO.Connectors
             }
             catch (Exception e)
             {
-                show_error(e.Message + (e.InnerException == null ? string.Empty : " " + e.InnerException.Message));
+                bool innerAddsText = e.InnerException != null && !e.Message.Contains(e.InnerException.Message);
+                show_error(e.Message + (innerAddsText ? " " + e.InnerException.Message : string.Empty));
             }
             _ladder_panel.Invalidate();
         }
@@ -1139,6 +1157,17 @@ namespace PRIDERIO.Connectors
                 }
             }
             SaveFile(path);
+        }
+
+        private void on_open_instruction_list()
+        {
+            using (var dialog = new OpenFileDialog { Filter = "Instruction list (*.txt;*.stl)|*.txt;*.stl|All files (*.*)|*.*" })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    OpenInstructionList(dialog.FileName);
+                }
+            }
         }
 
         private void on_device_comment()

@@ -54,11 +54,9 @@ namespace PRIDERIO.Connectors
             return sourceRowList;
         }
 
-        /// <summary>
-        /// This does nothing, so the two horizontal link loops change no rows.
-        /// </summary>
         private void insertHorizontalLinkAt(int rowIdx, int colIdx)
         {
+            sourceRowList[rowIdx].Insert(DeviceInfo.CreateHorizontalLink(rowIdx, colIdx), colIdx);
         }
 
         private void insertVerticalLinkAt(int mostRightColumnIndex, int rowIdx)

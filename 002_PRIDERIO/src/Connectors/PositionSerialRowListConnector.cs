@@ -22,6 +22,11 @@ namespace PRIDERIO.Connectors
             this.cellMapPosition = new CellMapPosition(cellMapPosition);
         }
 
+        /// <summary>
+        /// The cell the extend block was joined after, known once Connect has run.
+        /// </summary>
+        public CellMapPosition ConnectedPosition { get; private set; }
+
         public List<RowInfo> Connect()
         {
             // The position is read before the empty check, but is used only when the source list
@@ -40,6 +45,7 @@ namespace PRIDERIO.Connectors
                 columnIndexToConnect = fromColumn;
             }
 
+            ConnectedPosition = new CellMapPosition(rowIndexToConnect, columnIndexToConnect);
             var sourceRange = sourceRowList.GetRowListRange();
             var extendRange = extendRowList.GetRowListRange();
 
