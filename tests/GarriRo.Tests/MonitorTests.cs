@@ -102,7 +102,7 @@ namespace GarriRo.Tests
         /// not at all.
         /// </summary>
         [Fact]
-        public void Bad_crc_error_answers_timeouts_and_unknown_devices_fail_the_read()
+        public async Task Bad_crc_error_answers_timeouts_and_unknown_devices_fail_the_read()
         {
             var link = new QSSerialCommunicate(EDITOR_PORT, 9600);
             var devices = new List<DeviceDebugInfo> { new DeviceDebugInfo(IOType.X, "X0", true, false, 0) };
@@ -127,7 +127,7 @@ namespace GarriRo.Tests
                     });
                     Assert.Contains("CRC", Assert.ThrowsAny<IOException>(() => link.ReadDebugMonitoring(devices)).Message);
                     Assert.Contains("refused", Assert.ThrowsAny<IOException>(() => link.ReadDebugMonitoring(devices)).Message);
-                    plc.Wait();
+                    await plc;
                 }
                 Assert.Equal(0, devices[0].Value);
                 Assert.False(link.PingConnection());
