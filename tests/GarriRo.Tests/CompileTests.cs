@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using PRIDERIO.Connectors;
 using PRIDERIO.DeviceMap;
+using PRIDERIO.Others;
 using Xunit;
 using static GarriRo.Tests.EditorTests;
 
@@ -40,7 +41,7 @@ namespace GarriRo.Tests
         {
             var editor = SampleLadder();
             string path = Path.Combine(Path.GetTempPath(), "garriro_compile.json");
-            editor.SaveFile(path);
+            editor.OnFileAction(new FileActionInfo(FileAction.SAVE, path));
 
             CompileResult result = editor.Compile();
 

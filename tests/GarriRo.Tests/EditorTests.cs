@@ -52,7 +52,7 @@ namespace GarriRo.Tests
             first.MoveCursor(1, 0);
             first.SetRowComment("pump");
             first.EditDeviceComments(new EditDeviceCommentArgs(new System.Collections.Generic.Dictionary<string, Comment> { { "x0", new Comment("Start", "push button") } }));
-            first.SaveFile(path);
+            first.OnFileAction(new FileActionInfo(FileAction.SAVE, path));
 
             var editor = new LadderDiagramEditor(path);
 

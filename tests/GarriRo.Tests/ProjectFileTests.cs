@@ -29,11 +29,11 @@ namespace GarriRo.Tests
             string[] before = snapshot(editor);
             string path = temp("garriro_a.json");
 
-            editor.SaveFile(path);
-            editor.NewLadder();
+            editor.OnFileAction(new FileActionInfo(FileAction.SAVE, path));
+            editor.OnFileAction(new FileActionInfo(FileAction.NEW));
             Assert.Equal("", editor.Devices.GetDeviceComment("Y0"));
             Assert.Equal(3, editor.CellMap.NumberOfRows);
-            editor.OpenFile(path);
+            editor.OnFileAction(new FileActionInfo(FileAction.LOAD, path));
 
             Assert.Equal(before, snapshot(editor));
             Assert.Equal("Motor", editor.Devices.GetDeviceComment("Y0"));
@@ -46,9 +46,9 @@ namespace GarriRo.Tests
         public void Recent_files_survive_a_restart_newest_first()
         {
             var editor = NewEditor();
-            editor.SaveFile(temp("garriro_r1.json"));
-            editor.SaveFile(temp("garriro_r2.json"));
-            editor.OpenFile(temp("garriro_r1.json"));
+            editor.OnFileAction(new FileActionInfo(FileAction.SAVE, temp("garriro_r1.json")));
+            editor.OnFileAction(new FileActionInfo(FileAction.SAVE, temp("garriro_r2.json")));
+            editor.OnFileAction(new FileActionInfo(FileAction.LOAD, temp("garriro_r1.json")));
 
             var restarted = NewEditor();
 
@@ -66,8 +66,8 @@ namespace GarriRo.Tests
             string broken = temp("garriro_broken.json");
             File.WriteAllText(broken, "{ broken");
 
-            Assert.Contains("Cannot open file", Assert.ThrowsAny<Exception>(() => editor.OpenFile(broken)).Message);
-            Assert.ThrowsAny<FileNotFoundException>(() => editor.OpenFile(temp("garriro_missing.json")));
+            Assert.Contains("Cannot open file", Assert.ThrowsAny<Exception>(() => editor.OnFileAction(new FileActionInfo(FileAction.LOAD, broken))).Message);
+            Assert.ThrowsAny<FileNotFoundException>(() => editor.OnFileAction(new FileActionInfo(FileAction.LOAD, temp("garriro_missing.json"))));
             Assert.Equal(before, snapshot(editor));
             Assert.Equal("", editor.FilePath);
         }

@@ -57,7 +57,7 @@ namespace PRIDERIO.Connectors
             Text = "GarriRo";
             ClientSize = new Size(12 * CellMapPainter.CellEdgeLength, 14 * CellMapPainter.CellEdgeLength);
             KeyPreview = true;
-            NewLadder();
+            new_ladder();
             build_menu();
             _ladder_panel.Dock = DockStyle.Fill;
             _ladder_panel.BackColor = Color.White;
@@ -72,7 +72,7 @@ namespace PRIDERIO.Connectors
             load_recent_files();
             if (!string.IsNullOrWhiteSpace(filePath))
             {
-                run_job(() => OpenFile(filePath));
+                run_job(() => OnFileAction(new FileActionInfo(FileAction.LOAD, filePath)));
             }
         }
 
@@ -747,9 +747,32 @@ namespace PRIDERIO.Connectors
         #region Project files
 
         /// <summary>
+        /// The file commands, handled in one place: NEW, LOAD and SAVE (with their path);
+        /// CLOSE_PROJECT closes the window. A file that cannot be read throws and keeps the ladder.
+        /// </summary>
+        public void OnFileAction(FileActionInfo action)
+        {
+            switch (action.Type)
+            {
+                case FileAction.NEW:
+                    new_ladder();
+                    break;
+                case FileAction.LOAD:
+                    open_file(action.FilePath);
+                    break;
+                case FileAction.SAVE:
+                    save_file(action.FilePath);
+                    break;
+                default:
+                    Close();
+                    break;
+            }
+        }
+
+        /// <summary>
         /// An empty ladder with its END row where CellMap.AddLastRowEndProgram says.
         /// </summary>
-        public void NewLadder()
+        private void new_ladder()
         {
             var cellMap = new CellMap(1);
             int endRow = cellMap.AddLastRowEndProgram();
@@ -780,10 +803,9 @@ namespace PRIDERIO.Connectors
         }
 
         /// <summary>
-        /// Opens a JSON project: its ladder and its device comments replace the current ones. A
-        /// file that cannot be read throws and keeps the current ladder.
+        /// Its ladder and its device comments replace the current ones.
         /// </summary>
-        public void OpenFile(string filePath)
+        private void open_file(string filePath)
         {
             if (!File.Exists(filePath))
             {
@@ -802,7 +824,7 @@ namespace PRIDERIO.Connectors
             add_recent_file(filePath);
         }
 
-        public void SaveFile(string filePath)
+        private void save_file(string filePath)
         {
             new JSonSave(filePath).Save(new SaveLadderObject(_cell_map, _device_repository.GetCommentedOperands()));
             FilePath = filePath;
@@ -846,7 +868,7 @@ namespace PRIDERIO.Connectors
             foreach (RecentOpenFileInfo recent in _recent_files)
             {
                 string path = recent.FilePath;
-                _recent_menu.DropDownItems.Add(path, null, (s, e) => run_job(() => OpenFile(path)));
+                _recent_menu.DropDownItems.Add(path, null, (s, e) => run_job(() => OnFileAction(new FileActionInfo(FileAction.LOAD, path))));
             }
             _recent_menu.Enabled = _recent_files.Count > 0;
         }
@@ -1043,13 +1065,13 @@ namespace PRIDERIO.Connectors
         {
             var menu = new MenuStrip();
             var file = new ToolStripMenuItem("&File");
-            file.DropDownItems.Add(item("&New", Keys.Control | Keys.N, () => NewLadder()));
+            file.DropDownItems.Add(item("&New", Keys.Control | Keys.N, () => OnFileAction(new FileActionInfo(FileAction.NEW))));
             file.DropDownItems.Add(item("&Open...", Keys.Control | Keys.O, () => on_open()));
             file.DropDownItems.Add(item("&Save", Keys.Control | Keys.S, () => on_save(false)));
             file.DropDownItems.Add(item("Save &As...", Keys.Control | Keys.Shift | Keys.S, () => on_save(true)));
             file.DropDownItems.Add(item("Open &instruction list...", Keys.Control | Keys.I, () => on_open_instruction_list()));
             file.DropDownItems.Add(_recent_menu);
-            file.DropDownItems.Add(item("E&xit", Keys.Alt | Keys.F4, () => Close()));
+            file.DropDownItems.Add(item("E&xit", Keys.Alt | Keys.F4, () => OnFileAction(new FileActionInfo(FileAction.CLOSE_PROJECT))));
 
             var edit = new ToolStripMenuItem("&Edit");
             edit.DropDownItems.Add(item("&Undo", Keys.Control | Keys.Z, () => Undo()));
@@ -1137,7 +1159,7 @@ namespace PRIDERIO.Connectors
             {
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
-                    OpenFile(dialog.FileName);
+                    OnFileAction(new FileActionInfo(FileAction.LOAD, dialog.FileName));
                 }
             }
         }
@@ -1156,7 +1178,7 @@ namespace PRIDERIO.Connectors
                     path = dialog.FileName;
                 }
             }
-            SaveFile(path);
+            OnFileAction(new FileActionInfo(FileAction.SAVE, path));
         }
 
         private void on_open_instruction_list()
