@@ -14,7 +14,7 @@ namespace GarriRo.Tests
             editor.InsertRows(3);
             Type(editor, 0, 0, "LD X0", "OUT Y0");
             Type(editor, 1, 0, "LDI X0", "OUT Y1");
-            Type(editor, 2, 0, "LD X10", "ANDP X0", "OUT Y2");
+            Type(editor, 2, 0, "LD X10", "ANDP X0", "MOV K4X0 D0");
             editor.MoveCursor(0, 0);
             return editor;
         }
@@ -33,9 +33,11 @@ namespace GarriRo.Tests
             Assert.Equal("(0, 0)", find(editor, FindAction.FIND_NEXT, "X0"));
             Assert.Equal("(1, 0)", find(editor, FindAction.FIND_NEXT, "X0"));
             Assert.Equal("(2, 1)", find(editor, FindAction.FIND_NEXT, "X0"));
+            Assert.Equal("(2, 7)", find(editor, FindAction.FIND_NEXT, "X0"));
             Assert.Equal("(0, 0)", find(editor, FindAction.FIND_NEXT, "X0"));
 
             Assert.Equal("(0, 0)", find(editor, FindAction.FIND_UPWARD, "X0"));
+            Assert.Equal("(2, 7)", find(editor, FindAction.FIND_UPWARD, "X0"));
             Assert.Equal("(2, 1)", find(editor, FindAction.FIND_UPWARD, "X0"));
             Assert.Equal("(1, 0)", find(editor, FindAction.FIND_UPWARD, "X0"));
 
@@ -57,6 +59,7 @@ namespace GarriRo.Tests
             Assert.Equal("LDI\tX5", Cell(editor, 1, 0));
             Assert.Equal("ANDP\tX5", Cell(editor, 2, 1));
             Assert.Equal("LD\tX10", Cell(editor, 2, 0));
+            Assert.Equal("MOV\tK4X5\tD0", Cell(editor, 2, 8));
 
             Assert.True(editor.OnFindAction(FindAction.REPLACE_ALL, "Y1", "Y7"));
             Assert.Equal("OUT\tY7", Cell(editor, 1, 9));
