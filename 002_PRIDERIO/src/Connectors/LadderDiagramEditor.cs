@@ -686,7 +686,6 @@ namespace PRIDERIO.Connectors
             int rowOffset = _cursor.RowIndex - clipboard.TopLeft.Row;
             int columnOffset = _cursor.ColumnIndex - clipboard.TopLeft.Column;
             var devices = new List<DeviceInfo>();
-            var rowCopies = new Dictionary<int, RowInfo>();
             foreach (List<DeviceInfo> cellRow in clipboard.Cells)
             {
                 var rowDevices = cellRow.Where(d => !d.IsNull())
@@ -959,12 +958,8 @@ namespace PRIDERIO.Connectors
         {
             StopMonitoring();
             _monitor.InitSerial(_monitor.PortName, _monitor.Baudrate);
-            if (!_monitor.PingConnection())
-            {
-                throw new IOException(string.Format("No answer from the PLC on {0}. ", _monitor.PortName));
-            }
             _monitor.GetAddress(ladder_operands().Select(name => create_debug_info(name)).ToList());
-            if (!_monitor.Monitoring())
+            if (!_monitor.PingConnection() || !_monitor.Monitoring())
             {
                 throw new IOException(string.Format("No answer from the PLC on {0}. ", _monitor.PortName));
             }
