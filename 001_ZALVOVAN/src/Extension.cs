@@ -7,15 +7,14 @@ namespace ZALVOVAN
     {
         /// <summary>
         /// True only when int.TryParse accepts the whole string and every character is a digit
-        /// below 8, so "17" passes and "18" fails. A sign or surrounding space survives
-        /// int.TryParse but then fails int.Parse on that single character and throws.
+        /// below 8, so "17" passes and "18" fails. A sign or surrounding space gives false.
         /// </summary>
         public static bool IsOctal(this string numberString)
         {
             int result;
             if(int.TryParse(numberString, out result))
             {
-                return numberString.All(digitChar => int.Parse(digitChar.ToString()) < 8);
+                return numberString.All(digitChar => digitChar >= '0' && digitChar < '8');
             }
 
             return false;

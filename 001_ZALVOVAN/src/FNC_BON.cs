@@ -54,8 +54,8 @@ namespace ZALVOVAN
 						break;
 
 					case 3: //(d) head address of place where the bit number is stored
-						// Reads the numeric part of the third operand even when it is a device
-						// rather than a constant, and that number is compared with MaxN.
+						// Only a constant's value is a bit number here; a device holds its bit
+						// number at run time, so its address is not compared with MaxN.
 						int argument = ioInfo.GetIONumber()[0];
 						valid_type = PLCEnums.IOType.TimerT
 							| PLCEnums.IOType.CounterC
@@ -64,7 +64,7 @@ namespace ZALVOVAN
 							| PLCEnums.IOType.VariableConstant;
 						// Only an upper bound is checked; for example 16 fails in word form but
 						// passes in double-word form, and negatives are not rejected here.
-						if (argument > MaxN)
+						if ((current_type & PLCEnums.IOType.VariableConstant) != 0 && argument > MaxN)
 						{
 							throw invalid_app_function_arguments_exception(_io_name_words[current_operand - 1]);
 						}

@@ -18,6 +18,7 @@ namespace ZALVOVAN
 		}
 		protected override void validate_operand_types()
 		{
+			PLCEnums.IOType first_type = PLCEnums.IOType.Undefined;
 			for (int current_operand = 1; current_operand <= _number_of_operands; current_operand++)
 			{
 				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
@@ -28,8 +29,6 @@ namespace ZALVOVAN
 				switch (current_operand)
 				{
 					case 1:	//(d1) head address of device to be reset
-						// Each operand's kind is checked on its own; nothing here makes both ends
-						// of the range the same device kind.
 						valid_type = PLCEnums.IOType.DirectOutputY
 							| PLCEnums.IOType.IntermediateR
 							| PLCEnums.IOType.SpecialAuxM
@@ -39,6 +38,7 @@ namespace ZALVOVAN
 							| PLCEnums.IOType.TimerT
 							| PLCEnums.IOType.CounterC
 							| PLCEnums.IOType.Word;
+						first_type = current_type;
 						break;
 					case 2:	//(d2) no of device to be reset
 						valid_type = PLCEnums.IOType.DirectOutputY
@@ -50,6 +50,8 @@ namespace ZALVOVAN
 							| PLCEnums.IOType.TimerT
 							| PLCEnums.IOType.CounterC
 							| PLCEnums.IOType.Word;
+						// Both ends of the range must be of the same device kind.
+						valid_type &= first_type;
 						break;
 				}
 				validate_io_type(current_type, valid_type, current_operand - 1);

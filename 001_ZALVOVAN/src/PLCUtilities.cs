@@ -140,13 +140,13 @@ namespace ZALVOVAN
         }
 
         /// <summary>
-        /// The function name is checked before the letters are. This means a one-character name
+        /// The letters are checked before the function name is, so a one-character name never
         /// reaches Substring with a negative length.
         /// </summary>
         static bool is_double_word_pulse(string functionName)
         {
-            return get_app_function_index(functionName.Substring(1, functionName.Length - 2)) >= 0
-                && (functionName.First() == 'D') && (functionName.Last() == 'P');
+            return (functionName.First() == 'D') && (functionName.Last() == 'P')
+                && get_app_function_index(functionName.Substring(1, functionName.Length - 2)) >= 0;
         }
 
         static bool is_word_pulse(string functionName)
@@ -291,10 +291,10 @@ namespace ZALVOVAN
             // counter itself. For other outputs it is the last operand.
             if(functionName == "TMR" || functionName.Contains("CNT"))
             {
-                return operands[0];
+                return operands.FirstOrDefault();
             }
-            // LastOrDefault returns null when the operand list is empty, for example after a parse
-            // failure.
+            // FirstOrDefault and LastOrDefault return null when the operand list is empty, for
+            // example after a parse failure.
             return operands.LastOrDefault();
         }
 

@@ -37,6 +37,7 @@ namespace GarriRo.Tests
         [InlineData("FOO D0", "FOO")]
         [InlineData("", "empty")]
         [InlineData("OUT Y0 Y1", "Number of operands")]
+        [InlineData("Q", "Q")]
         public void Invalid_instruction_throws_naming_the_fault(string text, string named)
         {
             var e = Record.Exception(() => new Instruction(text));
@@ -60,6 +61,9 @@ namespace GarriRo.Tests
         [InlineData("DTMR T0 K5", false)]
         [InlineData("DIV D0 K0 D1", false)]
         [InlineData("FMOV K0 D0 K513", false)]
+        [InlineData("BON D0 M0 D20", true)]
+        [InlineData("ZRST M0 M10", true)]
+        [InlineData("ZRST Y0 D10", false)]
         public void Operand_kinds_and_ranges_are_checked(string text, bool valid)
         {
             var e = Record.Exception(() => new Instruction(text));
@@ -124,6 +128,8 @@ namespace GarriRo.Tests
         public void Basic_and_application_instructions_dispatch_by_name(string text, PLCEnums.DeviceType kind, int steps)
         {
             Assert.Equal(kind, PLCUtilities.GetDeviceType(text));
+            Assert.True(PLCUtilities.ValidateFunctionName(text));
+            Assert.Equal(PLCEnums.InstructionType.Word, PLCUtilities.GetInstructionType(text));
             Assert.Equal(steps, new Instruction(text).Steps);
         }
     }
