@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -6,6 +7,7 @@ using PLCEnums;
 using PRIDERIO.Connectors;
 using PRIDERIO.Connectors.Modules;
 using PRIDERIO.DeviceMap;
+using PRIDERIO.Editing;
 using PRIDERIO.Others;
 using Xunit;
 
@@ -185,6 +187,36 @@ namespace GarriRo.Tests
             Assert.Equal(before, snapshot(editor));
             editor.Undo();
             Assert.True(editor.CellMap.RowAt(0).IsEmpty());
+        }
+
+        [Fact]
+        public void Rows_grow_to_the_row_asked_and_stay_whole()
+        {
+            var map = new CellMap();
+            map.Insert(new DeviceInfo("LD X0"), new CellMapPosition(0, 1));
+            Assert.Equal(1, map.NumberOfRows);
+            Assert.True(map.RowAt(3).IsEmpty());
+            Assert.Equal(4, map.NumberOfRows);
+
+            // A wide device that meets another one leaves the row as it was.
+            Assert.ThrowsAny<Exception>(() => map.Insert(new DeviceInfo("LD= D0 K5"), new CellMapPosition(0, 0)));
+            Assert.True(map.DeviceAt(new CellMapPosition(0, 0)).IsNull());
+
+            RowInfo labelled = map.RowAt(0);
+            labelled.LeftLabel = "P0";
+            var row = new RowInfo { Comment = "note" };
+            row.CopyFrom(labelled);
+            Assert.Equal("P0", row.LeftLabel);
+            Assert.Equal("", row.Comment);
+
+            // A composite task reads the comment it deletes when it runs, after the rows moved.
+            var editor = NewEditor();
+            editor.SetRowComment("first");
+            IDoTask task = EditTask.CreateCompositeProcessor(new List<IActionInfo> { new AddEmptyRowsInfo(0, 1), new DeleteCommentsInfo(new List<int> { 1 }) });
+            task.Do();
+            Assert.Equal("", editor.CellMap.RowAt(1).Comment);
+            task.Undo();
+            Assert.Equal("first", editor.CellMap.RowAt(0).Comment);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using PRIDERIO.Connectors;
 using PRIDERIO.Connectors.Modules;
+using PRIDERIO.FindReplace;
 using Xunit;
 using static GarriRo.Tests.EditorTests;
 
@@ -70,6 +71,13 @@ namespace GarriRo.Tests
             Assert.Equal("LD\tX0", Cell(editor, 0, 0));
             Assert.Equal("LDI\tX0", Cell(editor, 1, 0));
             Assert.Equal("ANDP\tX0", Cell(editor, 2, 1));
+
+            // Only whole operands ending with the text change, never a longer one.
+            Type(editor, 3, 0, "LD X1", "ADD D1 D10 D2");
+            Assert.True(editor.OnFindAction(FindAction.REPLACE_ALL, "D1", "D5"));
+            Assert.Equal("ADD\tD5\tD10\tD2", Cell(editor, 3, 9));
+            CellMapModifier.ModifyAll("D5", "D7", editor.CellMap);
+            Assert.Equal("ADD\tD7\tD10\tD2", Cell(editor, 3, 9));
 
             string[] before = snapshot(editor);
             Assert.ThrowsAny<Exception>(() => editor.OnFindAction(FindAction.REPLACE_ALL, "X0", "Q1"));

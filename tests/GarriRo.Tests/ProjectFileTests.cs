@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using PRIDERIO.Connectors;
 using PRIDERIO.Connectors.Modules;
 using PRIDERIO.DeviceMap;
@@ -32,7 +34,7 @@ namespace GarriRo.Tests
             editor.OnFileAction(new FileActionInfo(FileAction.SAVE, path));
             editor.OnFileAction(new FileActionInfo(FileAction.NEW));
             Assert.Equal("", editor.Devices.GetDeviceComment("Y0"));
-            Assert.Equal(3, editor.CellMap.NumberOfRows);
+            Assert.Equal(2, editor.CellMap.NumberOfRows);
             editor.OnFileAction(new FileActionInfo(FileAction.LOAD, path));
 
             Assert.Equal(before, snapshot(editor));
@@ -85,6 +87,14 @@ namespace GarriRo.Tests
             Assert.Equal("P0", loaded.RowAt(7).LeftLabel);
             Assert.True(loaded.VerticalLinkAt(new CellMapPosition(0, 0)));
             Assert.Equal("MOV\tK1\tD1", loaded.DeviceAt(new CellMapPosition(4, 9)).Instruction);
+
+            // A file that holds anything but a cell map is refused before it is built.
+            string other = temp("garriro_other.bin");
+            using (var stream = File.Create(other))
+            {
+                new BinaryFormatter().Serialize(stream, new List<string> { "LD X0" });
+            }
+            Assert.Throws<SerializationException>(() => new ProjectFileLoader(other).Read());
         }
     }
 }

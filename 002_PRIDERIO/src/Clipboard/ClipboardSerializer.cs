@@ -53,8 +53,7 @@ namespace PRIDERIO.Clipboard
         }
 
         /// <summary>
-        /// Failures are swallowed, so a failed write leaves no error and the file may be empty or
-        /// partly written.
+        /// A failed write throws an IOException that names the file.
         /// </summary>
         public void Serialize(ClipboardInfo clipboardInfo)
         {
@@ -74,8 +73,9 @@ namespace PRIDERIO.Clipboard
                     serializer.Serialize(file, saveClipboard);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                throw new IOException(string.Format("Cannot write the clipboard. File path: {0}", FilePath), ex);
             }
         }
     }

@@ -1129,7 +1129,7 @@ namespace PRIDERIO.Connectors
 
         private void show_error(string message)
         {
-            _error_logger.LogMessage = message + Environment.NewLine;
+            _error_logger.LogMessage = message;
             _error_logger.Log();
             MessageBox.Show(this, message, "GarriRo", MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }

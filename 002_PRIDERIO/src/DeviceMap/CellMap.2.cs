@@ -197,9 +197,11 @@ namespace PRIDERIO.DeviceMap
             // output device insert position = RowTotalCol - OutputDeviceWidth
             int output_col = NUMBER_OF_COLUMN - outputDevice.GetDeviceWidth();
 
-            // insert horizontal links from the col to output device
+            // insert the output device first, so a clash adds no links; then the horizontal links
+            // from the col to output device
+            DeviceInfo insertedOutput = insert_device(outputDevice, output_col);
             List<DeviceInfo> insertedDevices = add_horizontal_links(col, output_col - 1);
-            insertedDevices.Add(insert_device(outputDevice, output_col));
+            insertedDevices.Add(insertedOutput);
 
             return insertedDevices;
         }
@@ -228,13 +230,16 @@ namespace PRIDERIO.DeviceMap
             var devCopyForInsert = new DeviceInfo(device) { Row = this.RowIndex, Column = col };
 
             int width = devCopyForInsert.GetDeviceWidth();
+            // Every cell is checked before any is filled, so a clash leaves the row unchanged.
             for (int i = 0; i < width; ++i)
             {
-                // Cells filled before a clash stay filled when the exception is thrown.
                 if (_cells[col + i].IsNull() == false)
                     throw new InvalidDeviceInsertException(
                         string.Format(
                             "Cannot insert device. There's a device at {0}", _cells[col + i].Position));
+            }
+            for (int i = 0; i < width; ++i)
+            {
                 _cells[col + i] = devCopyForInsert;
             }
 
@@ -271,6 +276,8 @@ namespace PRIDERIO.DeviceMap
                 _vertical_links[i] = rowInfo.VerticalLinkAt(i);
             }
             RowIndex = rowInfo.RowIndex;
+            // The old comment is dropped first, so the label check does not see it.
+            _comment_words = null;
             LeftLabel = rowInfo.LeftLabel;
             // Set last, after the cells, so the comment check sees the copied devices; copying a
             // comment row into a row whose devices were copied first stays consistent.
@@ -479,9 +486,8 @@ namespace PRIDERIO.DeviceMap
                 if (_cell_map.RowAt(r).NoVerticalLinks())
                     return new RowRange(fromRow, r);
             }
-            // If every row to maxRow has links, the rung is only fromRow, and scanning goes on
-            // from the next row.
-            return new RowRange(fromRow, fromRow);
+            // If every row to maxRow has links, the rung runs to maxRow.
+            return new RowRange(fromRow, maxRow);
         }
 
         private static RowRange find_empty_range_from_row(int fromRow, int maxRow)

@@ -282,7 +282,7 @@ namespace PRIDERIO.DeviceMap
             }
             else if ( row > LastRow )
             {
-                insertedRow = LastRow + 1;
+                insertedRow = NumberOfRows;
             }
             // Each insert goes in at the same index, pushing the ones before it down; the indices
             // are then renumbered once.
@@ -306,11 +306,11 @@ namespace PRIDERIO.DeviceMap
                 throw new ArgumentOutOfRangeException(string.Format("Row {0}", row),
                     "Row index is non-negative");
             }
-            if (row > LastRow)
+            if (row >= NumberOfRows)
             {
-                // Adds row - LastRow + 1 rows, one more than needed. E.g. LastRow 4 and row 6 add
-                // 3 rows (5, 6, 7), not 2.
-                InsertNewRows(LastRow + 1, row - LastRow + 1);
+                // Adds the rows up to this one. E.g. rows 0 to 4 and row 6 add 2 rows (5, 6); an
+                // empty map and row 0 add 1.
+                InsertNewRows(NumberOfRows, row - NumberOfRows + 1);
             }
         }
         /// <summary>

@@ -81,7 +81,7 @@ namespace PRIDERIO.Drawing
                 var cellTopoligicalOriginX = (_device_position.Column + 1) * _cell_edge_length;
                 var cellTopoligicalOriginY = _device_position.Row * _cell_edge_length;
 
-                var drawBrush = new SolidBrush(Color.LightGreen);
+                var drawBrush = Brushes.LightGreen;
                 int edge = 3;
                 // The fill box is the area between the two bars, widened by 3 pixels on each side.
                 var contactX = cellTopoligicalOriginX + _cell_edge_length * 2 / 5 - edge;

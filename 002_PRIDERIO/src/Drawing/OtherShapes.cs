@@ -562,7 +562,7 @@ namespace PRIDERIO.Drawing
             {
                 // The fill size is fixed in pixels, not scaled to the cell edge: 15 by 15 for one
                 // character, 30 by 15 for two. Its top-left matches the text origin.
-                var rectBrush = new SolidBrush(Color.LightGreen);
+                var rectBrush = Brushes.LightGreen;
                 if (sign.Length == 1)
                 {
                     _drawing_graphic.FillRectangle(rectBrush, x1, y1, 15, 15);
@@ -907,7 +907,7 @@ namespace PRIDERIO.Drawing
 
                 // The green fill marks the contact as passing power. A normally closed contact
                 // passes when its operand is 0, which is why the fill depends on vals[0] == 0.
-                var b = new SolidBrush(Color.LightGreen);
+                var b = Brushes.LightGreen;
 
                 // The fill extends 3 px past the plates on each side. With a 50 px edge it starts
                 // at x + 17 and is 16 wide: the 10 px gap plus two pads. Its height is the 15 px

@@ -54,7 +54,7 @@ namespace PRIDERIO.Drawing
                 int bowYa = lateralLineheight;
                 int bowYb = bowYa;
 
-                var drawBrush = new SolidBrush(Color.LightGreen);
+                var drawBrush = Brushes.LightGreen;
                 // vals[0] equal to 1 fills a band from a tenth of the cell width to the right
                 // edge, across the middle third of the cell height.
                 if (vals[0] == 1)
@@ -81,13 +81,14 @@ namespace PRIDERIO.Drawing
             string s = "[", s1 = "]";
             var largeSymbolFont = _cell_edge_length / _font_scale;
             using (var font = new Font("Times New Roman", largeSymbolFont, FontStyle.Bold))
+            using (var brush = new SolidBrush(color))
             {
                 var nameSize1 = _drawing_graphic.MeasureString(s, font);
                 float x2 = x + _cell_edge_length / 8 - nameSize1.Width / 3;
                 float y2 = y + _cell_edge_length / 2 - nameSize1.Height / 2;
-                _drawing_graphic.DrawString(s, font, new SolidBrush(color), x2, y2);
+                _drawing_graphic.DrawString(s, font, brush, x2, y2);
                 x2 = x + _cell_edge_length - _cell_edge_length / 10;
-                _drawing_graphic.DrawString(s1, font, new SolidBrush(color), x2, y2);
+                _drawing_graphic.DrawString(s1, font, brush, x2, y2);
             }
         }
 
@@ -103,7 +104,7 @@ namespace PRIDERIO.Drawing
                 // Centres the name at 9/16 of the cell width, between the two brackets.
                 float x2 = x + _cell_edge_length * 9 / 16 - nameSize.Width / 2;
                 float y2 = y + _cell_edge_length / 2 - nameSize.Height / 2;
-                _drawing_graphic.DrawString(name, font, new SolidBrush(Color.Black), x2, y2);
+                _drawing_graphic.DrawString(name, font, Brushes.Black, x2, y2);
             }
         }
     }

@@ -635,13 +635,6 @@ namespace PRIDERIO.Editing
             if (info != null)
             {
                 _comment_rows = info.DeleteCommentRows;
-
-                // The old comment text is read when the task is built, not at Do, so build it
-                // right before running it.
-                foreach (var row in _comment_rows)
-                {
-                    _comments.Add(_cell_map.RowAt(row).Comment);
-                }
             }
         }
 
@@ -650,8 +643,12 @@ namespace PRIDERIO.Editing
             if (_comment_rows.IsNullOrEmpty() || _processed)
                 return;
 
+            // The old comment text is read here, when the task runs, so the tasks run before it
+            // in a composite task are taken into account.
+            _comments.Clear();
             foreach (Int32 commentRow in _comment_rows)
             {
+                _comments.Add(_cell_map.RowAt(commentRow).Comment);
                 _cell_map.ClearComment(commentRow);
             }
 

@@ -20,8 +20,12 @@ namespace PRIDERIO.FindReplace
             var foundDevicePositions = finder.Find();
             foreach (var foundDevicePosition in foundDevicePositions)
             {
-                DeviceModifier deviceModifier = new DeviceModifier(cellMap.DeviceAt(new CellMapPosition(foundDevicePosition.Row, foundDevicePosition.Column)), oldName, newName);
-                deviceModifier.ModifyAll();
+                var position = new CellMapPosition(foundDevicePosition.Row, foundDevicePosition.Column);
+                DeviceModifier deviceModifier = new DeviceModifier(cellMap.DeviceAt(position), oldName, newName);
+                DeviceInfo modifiedDevice = deviceModifier.ModifyAll();
+                // Delete then insert, the same way the replace tasks store a rewritten device.
+                cellMap.DeleteDevice(position);
+                cellMap.Insert(modifiedDevice, position);
             }
 
         }
@@ -464,8 +468,9 @@ namespace PRIDERIO.FindReplace
     }
 
     /// <summary>
-    /// Replaces text inside instruction words. Every word, including the first, is matched by
-    /// substring. The array is edited in place, so successive calls accumulate.
+    /// Replaces text inside instruction words. Only operands match, and only those that end with
+    /// the text, as StringInDeviceFinder matches them; the first word is never changed. The array
+    /// is edited in place, so successive calls accumulate.
     /// </summary>
     public class WordReplacer : IReplace<string, string>
     {
@@ -523,9 +528,9 @@ namespace PRIDERIO.FindReplace
         private List<int> find_original_word_indices(int fromIndex = 0)
         {
             List<int> foundIndicies = new List<int>();
-            for (int i = fromIndex; i < _instruction_words.Length; i++)
+            for (int i = Math.Max(fromIndex, 1); i < _instruction_words.Length; i++)
             {
-                if (_instruction_words[i].Contains(_original_word))
+                if (_instruction_words[i].EndsWith(_original_word))
                 {
                     foundIndicies.Add(i);
                 }

@@ -20,7 +20,7 @@ namespace PRIDERIO.Others
             using(var sw = new StreamWriter(_log_file_path, true))
             {
                 var message = DateTime.Now.Date + DateTime.Now.TimeOfDay + "Log: " + LogMessage;
-                sw.Write(message);
+                sw.WriteLine(message);
             }
         }
 

@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using PRIDERIO.DeviceMap;
 
@@ -17,9 +21,10 @@ namespace PRIDERIO.Others
 
         public CellMap Read()
         {
-            using(var fs = File.Open(_path, FileMode.Open))
+            using(var fs = File.OpenRead(_path))
             {
-                var binserializer = new BinaryFormatter();
+                // Only the types a saved CellMap is made of are built from the file.
+                var binserializer = new BinaryFormatter { Binder = new CellMapBinder() };
                 var cellMap = binserializer.Deserialize(fs) as CellMap;
                 if(cellMap == null)
                 {
@@ -32,5 +37,27 @@ namespace PRIDERIO.Others
             }
         }
         string _path;
+
+        /// <summary>
+        /// Refuses every type in the file that a CellMap is not made of, before it is built.
+        /// </summary>
+        private class CellMapBinder : SerializationBinder
+        {
+            private static readonly Type[] _cell_map_types =
+            {
+                typeof(CellMap), typeof(List<RowInfo>), typeof(RowInfo), typeof(DeviceInfo),
+                typeof(CellMapPosition), typeof(PLCEnums.DeviceType)
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = _cell_map_types.FirstOrDefault(t => t.FullName == typeName && t.Assembly.FullName == assemblyName);
+                if(type == null)
+                {
+                    throw new SerializationException(string.Format("Not a project file type: {0}", typeName));
+                }
+                return type;
+            }
+        }
     }
 }
