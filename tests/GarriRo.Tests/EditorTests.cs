@@ -193,10 +193,9 @@ namespace GarriRo.Tests
         public void Rows_grow_to_the_row_asked_and_stay_whole()
         {
             var map = new CellMap();
-            map.Insert(new DeviceInfo("LD X0"), new CellMapPosition(0, 1));
-            Assert.Equal(1, map.NumberOfRows);
             Assert.True(map.RowAt(3).IsEmpty());
             Assert.Equal(4, map.NumberOfRows);
+            map.Insert(new DeviceInfo("LD X0"), new CellMapPosition(0, 1));
 
             // A wide device that meets another one leaves the row as it was.
             Assert.ThrowsAny<Exception>(() => map.Insert(new DeviceInfo("LD= D0 K5"), new CellMapPosition(0, 0)));

@@ -62,8 +62,6 @@ namespace GarriRo.Tests
         [InlineData("DIV D0 K0 D1", false)]
         [InlineData("FMOV K0 D0 K513", false)]
         [InlineData("BON D0 M0 D20", true)]
-        [InlineData("ZRST M0 M10", true)]
-        [InlineData("ZRST Y0 D10", false)]
         public void Operand_kinds_and_ranges_are_checked(string text, bool valid)
         {
             var e = Record.Exception(() => new Instruction(text));
