@@ -1,4 +1,3 @@
-
 namespace ZALVOVAN
 {
 	/// <summary>
@@ -16,7 +15,7 @@ namespace ZALVOVAN
 			// Set before initialize in case initialize runs the operand checks that read MaxN:
 			// highest bit index 15 for 16-bit or 31 for 32-bit.
 			MaxN = is_double_word(insType) ? 31 : 15;
-			set_valid_instruction_type(PLCEnums.InstructionType.BlockX_Register);
+			set_valid_instruction_type(validType);
 			initialize(insWords, insType, NUM_OF_OPERANDS);
 			_steps = is_double_word(insType) ? doubleWordSteps : wordSteps;
 		}
@@ -25,7 +24,7 @@ namespace ZALVOVAN
 			for (int current_operand = 1; current_operand <= _number_of_operands; current_operand++)
 			{
 				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
-				PLCEnums.IOType valid_type = (PLCEnums.IOType)0;
+				PLCEnums.IOType valid_type = PLCEnums.IOType.Undefined;
 				PLCEnums.IOType current_type = ioInfo.GetIOType();
 
 				_io_name_words[current_operand - 1] = ioInfo.GetIOName();

@@ -1,7 +1,3 @@
-using System;
-using System.Resources;
-using System.Threading;
-
 namespace ZALVOVAN
 {
     /// <summary>

@@ -1,5 +1,3 @@
-using System;
-
 namespace ZALVOVAN
 {
     public abstract class SingleIOBase
