@@ -12,7 +12,7 @@ namespace ZALVOVAN
 		private const int doubleWordSteps = 13;
 		public FNC_AXMA(string[] instructionWords, PLCEnums.InstructionType insType)
 		{
-			set_valid_instruction_type(PLCEnums.InstructionType.BlockX_Register);
+			set_valid_instruction_type(validType);
 			initialize(instructionWords, insType, NUM_OF_OPERANDS);
 			// One opcode step plus two steps per operand gives 7, and four per operand in
 			// double-word form gives 13.
@@ -25,7 +25,7 @@ namespace ZALVOVAN
 			for (int current_operand = 1; current_operand <= _number_of_operands; current_operand++)
 			{
 				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
-				PLCEnums.IOType valid_type = (PLCEnums.IOType)0;
+				PLCEnums.IOType valid_type = PLCEnums.IOType.Undefined;
 				PLCEnums.IOType current_type = ioInfo.GetIOType();
 
 				_io_name_words[current_operand - 1] = ioInfo.GetIOName();

@@ -22,7 +22,7 @@ namespace ZALVOVAN
 			for (int current_operand = 1; current_operand <= _number_of_operands; current_operand++)
 			{
 				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
-				PLCEnums.IOType valid_type = (PLCEnums.IOType)0;
+				PLCEnums.IOType valid_type = PLCEnums.IOType.Undefined;
 				PLCEnums.IOType current_type = ioInfo.GetIOType();
 				int index = current_operand - 1;
 

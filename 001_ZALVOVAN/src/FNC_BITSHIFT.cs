@@ -11,7 +11,7 @@ namespace ZALVOVAN
 
 		public FNC_BITSHIFT(string[] instructionWords, PLCEnums.InstructionType insType)
 		{
-			set_valid_instruction_type(PLCEnums.InstructionType.BasicStepFunction);
+			set_valid_instruction_type(validType);
 			initialize(instructionWords, insType, NUM_OF_OPERANDS);
 			// Always 9 steps for four operands.
 			_steps = wordSteps;
@@ -22,7 +22,7 @@ namespace ZALVOVAN
 			for (int current_operand = 1; current_operand <= _number_of_operands; current_operand++)
 			{
 				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
-				PLCEnums.IOType valid_type = (PLCEnums.IOType)0;
+				PLCEnums.IOType valid_type = PLCEnums.IOType.Undefined;
 				// Named actual_type here rather than current_type as in the sibling classes; it is
 				// the operand's parsed kind.
 				PLCEnums.IOType actual_type = ioInfo.GetIOType();

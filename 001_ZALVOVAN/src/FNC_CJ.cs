@@ -10,7 +10,7 @@ namespace ZALVOVAN
 		private const int STEPS = 3;
 		public FNC_CJ(string[] insWords, PLCEnums.InstructionType insType)
 		{
-			set_valid_instruction_type(PLCEnums.InstructionType.BasicStepFunction);
+			set_valid_instruction_type(validType);
 			initialize(insWords, insType, NUM_OF_OPERANDS);
 			_steps = STEPS;
 		}

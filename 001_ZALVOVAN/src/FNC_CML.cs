@@ -24,7 +24,7 @@ namespace ZALVOVAN
 			{
 				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
 				PLCEnums.IOType current_type = ioInfo.GetIOType();
-				PLCEnums.IOType valid_type = (PLCEnums.IOType)0;
+				PLCEnums.IOType valid_type = PLCEnums.IOType.Undefined;
 				int index = current_operand - 1;
 
 				_io_name_words[index] = ioInfo.GetIOName();

@@ -11,7 +11,7 @@ namespace ZALVOVAN
 		private const int wordSteps = 7;
 		public FNC_CSUB(string[] instructionWords, PLCEnums.InstructionType insType)
 		{
-			set_valid_instruction_type(PLCEnums.InstructionType.BasicInstruction);
+			set_valid_instruction_type(validType);
 			initialize(instructionWords, insType, NUM_OF_OPERANDS);
 			_steps = wordSteps;
 		}
@@ -21,7 +21,7 @@ namespace ZALVOVAN
 			for (int current_operand = 1; current_operand <= _number_of_operands; current_operand++)
 			{
 				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
-				PLCEnums.IOType valid_type = (PLCEnums.IOType)0;
+				PLCEnums.IOType valid_type = PLCEnums.IOType.Undefined;
 				PLCEnums.IOType current_type = ioInfo.GetIOType();
 
 				int index = current_operand - 1;

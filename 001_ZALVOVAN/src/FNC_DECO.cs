@@ -12,7 +12,7 @@ namespace ZALVOVAN
 
 		public FNC_DECO(string[] instructionWords, PLCEnums.InstructionType insType)
 		{
-			set_valid_instruction_type(PLCEnums.InstructionType.BasicStepFunction);
+			set_valid_instruction_type(validType);
 			initialize(instructionWords, insType, NUM_OF_OPERANDS);
 			// Always 7 steps; no double-word form is handled.
 			_steps = wordSteps;
@@ -22,11 +22,11 @@ namespace ZALVOVAN
 			int operand_number = 0, max = 0;
 			// Set from operand 2, so the check on operand 3 relies on the loop visiting operands
 			// in order.
-			PLCEnums.IOType code_type = (PLCEnums.IOType)0;
+			PLCEnums.IOType code_type = PLCEnums.IOType.Undefined;
 			for (int current_operand = 1; current_operand <= _number_of_operands; current_operand++)
 			{
 				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
-				PLCEnums.IOType valid_type = (PLCEnums.IOType)0;
+				PLCEnums.IOType valid_type = PLCEnums.IOType.Undefined;
 				PLCEnums.IOType current_type = ioInfo.GetIOType();
 				int index = current_operand - 1;
 

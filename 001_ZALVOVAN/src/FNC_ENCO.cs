@@ -10,7 +10,7 @@ namespace ZALVOVAN
 		private const int wordSteps = 7;
 		public FNC_ENCO(string[] instructionWords, PLCEnums.InstructionType insType)
 		{
-			set_valid_instruction_type(PLCEnums.InstructionType.BasicStepFunction);
+			set_valid_instruction_type(validType);
 			initialize(instructionWords, insType, NUM_OF_OPERANDS);
 			// Always 7 steps; no double-word form is handled.
 			_steps = wordSteps;
@@ -21,11 +21,11 @@ namespace ZALVOVAN
 			int operand_number = 0, max = 0;
 			// Keeps the first operand's kind so the third operand's check can read it; this works
 			// only because operands are visited in order 1, 2, 3.
-			PLCEnums.IOType code_type = (PLCEnums.IOType)0;
+			PLCEnums.IOType code_type = PLCEnums.IOType.Undefined;
 			for (int current_operand = 1; current_operand <= _number_of_operands; current_operand++)
 			{
 				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
-				PLCEnums.IOType valid_type = (PLCEnums.IOType)0;
+				PLCEnums.IOType valid_type = PLCEnums.IOType.Undefined;
 				PLCEnums.IOType current_type = ioInfo.GetIOType();
 				int index = current_operand - 1;
 

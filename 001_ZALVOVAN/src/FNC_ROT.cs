@@ -12,7 +12,7 @@ namespace ZALVOVAN
 		private const int doubleWordSteps = 17;
 		public FNC_ROT(string[] instructionWords, PLCEnums.InstructionType insType)
 		{
-			set_valid_instruction_type(PLCEnums.InstructionType.BlockX_Register);
+			set_valid_instruction_type(validType);
 			initialize(instructionWords, insType, NUM_OF_OPERANDS);
 			// Four operands give 9 steps in word form and 17 in double-word form, that is 1 + 2 or
 			// 4 per operand.
@@ -24,7 +24,7 @@ namespace ZALVOVAN
 			for (int current_operand = 1; current_operand <= _number_of_operands; current_operand++)
 			{
 				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
-				PLCEnums.IOType valid_type = (PLCEnums.IOType)0;
+				PLCEnums.IOType valid_type = PLCEnums.IOType.Undefined;
 				PLCEnums.IOType current_type = ioInfo.GetIOType();
 				int index = current_operand - 1;
 

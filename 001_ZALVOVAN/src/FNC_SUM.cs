@@ -13,7 +13,7 @@ namespace ZALVOVAN
 
 		public FNC_SUM(string[] instructionWords, PLCEnums.InstructionType insType)
 		{
-			set_valid_instruction_type(PLCEnums.InstructionType.BlockX_Register);
+			set_valid_instruction_type(validType);
 			initialize(instructionWords, insType, NUM_OF_OPERANDS);
 			// Two operands give 5 steps in word form and 9 in double-word form.
 			_steps = is_double_word(insType) ? doubleWordSteps : wordSteps;
@@ -23,7 +23,7 @@ namespace ZALVOVAN
 			for (int current_operand = 1; current_operand <= _number_of_operands; current_operand++)
 			{
 				GeneralIOInfo ioInfo = new GeneralIOInfo(_instruction_words[current_operand]);
-				PLCEnums.IOType valid_type = (PLCEnums.IOType)0;
+				PLCEnums.IOType valid_type = PLCEnums.IOType.Undefined;
 				PLCEnums.IOType current_type = ioInfo.GetIOType();
 				
 				_io_name_words[current_operand - 1] = ioInfo.GetIOName();
