@@ -9,21 +9,21 @@ namespace ZALVOVAN
     /// </summary>
     internal static class OperandIOTypes
     {
-        public const PLCEnums.IOType Timer = (PLCEnums.IOType)8;
-        public const PLCEnums.IOType Counter = (PLCEnums.IOType)48;
-        public const PLCEnums.IOType Nesting = (PLCEnums.IOType)256;
+        public const PLCEnums.IOType Timer = PLCEnums.IOType.T;
+        public const PLCEnums.IOType Counter = PLCEnums.IOType.CounterC;
+        public const PLCEnums.IOType Nesting = PLCEnums.IOType.N;
         /// <summary>
         /// KConstant is a single flag. Code compares it with == to tell a K constant apart from the
         /// wider Constant and SetValue masks, which also contain this bit.
         /// </summary>
-        public const PLCEnums.IOType KConstant = (PLCEnums.IOType)512;
+        public const PLCEnums.IOType KConstant = PLCEnums.IOType.K;
         public const PLCEnums.IOType SetValue = (PLCEnums.IOType)1536;
-        public const PLCEnums.IOType Constant = (PLCEnums.IOType)33280;
+        public const PLCEnums.IOType Constant = PLCEnums.IOType.VariableConstant;
         public const PLCEnums.IOType WordSource = (PLCEnums.IOType)118464056;
         public const PLCEnums.IOType WordSourceNoConstant = (PLCEnums.IOType)118430776;
         public const PLCEnums.IOType WordDestination = (PLCEnums.IOType)101588024;
         public const PLCEnums.IOType FillDestination = (PLCEnums.IOType)101581880;
-        public const PLCEnums.IOType BitContact = (PLCEnums.IOType)14680319;
+        public const PLCEnums.IOType BitContact = PLCEnums.IOType.ContactArea;
         public const PLCEnums.IOType BitReset = (PLCEnums.IOType)14681343;
         public const PLCEnums.IOType BitOutput = (PLCEnums.IOType)10485957;
         public const PLCEnums.IOType PulseOutput = (PLCEnums.IOType)10485828;
@@ -43,7 +43,7 @@ namespace ZALVOVAN
         public FNC_CMP(string[] insWords, PLCEnums.InstructionType insType)
         {
             this.set_valid_instruction_type(validType);
-            this.initialize(insWords, insType, 3);
+            this.initialize(insWords, insType, NUM_OF_OPERANDS);
             // Set instruction's steps
             this._steps = is_double_word(insType) ? doubleWordSteps : wordSteps;
         }
@@ -283,7 +283,7 @@ namespace ZALVOVAN
         public FNC_FMOV(string[] instructionWords, PLCEnums.InstructionType insType)
         {
             this.set_valid_instruction_type(validType);
-            this.initialize(instructionWords, insType, 3);
+            this.initialize(instructionWords, insType, NUM_OF_OPERANDS);
             // Set instruction's steps
             this._steps = is_double_word(insType) ? doubleWordSteps : wordSteps;
         }
@@ -359,9 +359,9 @@ namespace ZALVOVAN
             GeneralIOInfo giInfo = new GeneralIOInfo(_instruction_words[NUM_OF_OPERANDS]);
             PLCEnums.IOType validIOType = OperandIOTypes.WordSource;
             PLCEnums.IOType currentIOType = giInfo.GetIOType();
-            this._io_name_words[1 - 1] = giInfo.GetIOName();
+            this._io_name_words[0] = giInfo.GetIOName();
 
-            validate_io_type(currentIOType, validIOType, 1 - 1);
+            validate_io_type(currentIOType, validIOType, 0);
         }
     }
 
