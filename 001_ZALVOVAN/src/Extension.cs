@@ -36,7 +36,7 @@ namespace ZALVOVAN
         /// <summary>
         /// Octal to uppercase hex with no padding, so "17" gives "F".
         /// </summary>
-        public static string OctalToHeximal(this string octalNumber)
+        public static string OctalToHexadecimal(this string octalNumber)
         {
             return octalNumber.OctalToDecimal().ToString("X");
         }
@@ -115,7 +115,7 @@ namespace ZALVOVAN
             return deviceType == PLCEnums.DeviceType.InlineContact;
         }
 
-        public static bool IsHorizotalLink(this PLCEnums.DeviceType deviceType)
+        public static bool IsHorizontalLink(this PLCEnums.DeviceType deviceType)
         {
             return deviceType == PLCEnums.DeviceType.HorizontalLink;
         }

@@ -109,10 +109,10 @@ namespace ZALVOVAN
 
                                 if(key == 'I')
                                 {
-                                    _io_name = _io_name = key.ToString() + _io_num.ToString("D3");
+                                    _io_name = key.ToString() + _io_num.ToString("D3");
                                 } else
                                 {
-                                    _io_name = _io_name = key.ToString() + _io_num.ToString();    
+                                    _io_name = key.ToString() + _io_num.ToString();    
                                 }
                                 
                             }

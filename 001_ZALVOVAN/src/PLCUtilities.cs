@@ -194,13 +194,13 @@ namespace ZALVOVAN
         /// </summary>
         public static string ModifyInstructionWithFunctionName(string instruction, string newFuncName)
         {
-            var isntWords = GetInstructionWords(instruction);
-            isntWords[0] = newFuncName;
+            var instructionWords = GetInstructionWords(instruction);
+            instructionWords[0] = newFuncName;
 
-            string modifiedInstruction = string.Join("\t", isntWords);
+            string modifiedInstruction = string.Join("\t", instructionWords);
             try
             {
-                var temp = (new Instruction(modifiedInstruction)).InstructionString;
+                new Instruction(modifiedInstruction);
             } catch (Exception e)
             {
                 throw new InvalidPLCInstruction($"Invalid modified instruction: {modifiedInstruction}. ", e);
@@ -396,9 +396,9 @@ namespace ZALVOVAN
             {
                 return (cmdIndex == 6);
             }
-            static bool is_operation_output(int cmdIndx)
+            static bool is_operation_output(int cmdIndex)
             {
-                return (cmdIndx <= 10) && (cmdIndx >= 7);
+                return (cmdIndex <= 10) && (cmdIndex >= 7);
             }
 
             void verify_app_instruction(string commandName)

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace ZALVOVAN
@@ -20,28 +19,28 @@ namespace ZALVOVAN
                 throw new InvalidVZmodifiedIOException("Empty IO name");
             }
 
-            string orignalIO = IOName.ToUpper();
+            string originalIO = IOName.ToUpper();
             // Split takes 'V' and 'Z' as separate characters, not as the string "VZ". words[0] is
             // the text before the first V or Z, and the rest is taken from the original string by
             // length.
-            string[] words = orignalIO.Split(@"VZ".ToCharArray()).RemoveEmptyString();
+            string[] words = originalIO.Split(@"VZ".ToCharArray()).RemoveEmptyString();
 
             // Input with no V or Z gives one word and still passes here. It is then rejected
             // because the suffix does not parse as V or Z.
             if (words.Length != 1 && words.Length != 2)
             {
-                throw new InvalidVZmodifiedIOException(string.Format("Invalid IO '{0}'", orignalIO));
+                throw new InvalidVZmodifiedIOException(string.Format("Invalid IO '{0}'", originalIO));
             }
 
             _prefix_io = words[0];
             get_prefix_io_getter();
 
-            string vz_io = orignalIO.Substring(words[0].Length);
+            string vz_io = originalIO.Substring(words[0].Length);
             _vz_io = new SingleIOInfo(vz_io);
 
             if (!validate_vz_modified_io())
             {
-                throw new InvalidVZmodifiedIOException(string.Format("Invalid IO '{0}'", orignalIO));
+                throw new InvalidVZmodifiedIOException(string.Format("Invalid IO '{0}'", originalIO));
             }
         }
 
