@@ -20,13 +20,13 @@ namespace PRIDERIO.Drawing
             using (var drawingPen = new Pen(color, _line_width))
             {
                 // Uses the same x as VerticalLinkShape, so the two join into one continuous line.
-                var cellTopoligicalOriginX = (_device_position.Column + 2) * _cell_edge_length;
-                var cellTopoligicalOriginY = _cell_edge_length * _device_position.Row;
+                var cellOriginX = (_device_position.Column + 2) * _cell_edge_length;
+                var cellOriginY = _cell_edge_length * _device_position.Row;
 
                 // Half a cell long: it stops at the centre line instead of going on to the next
                 // row.
-                _drawing_graphic.DrawLine(drawingPen, cellTopoligicalOriginX, cellTopoligicalOriginY, cellTopoligicalOriginX,
-                    cellTopoligicalOriginY + _cell_edge_length / 2);
+                _drawing_graphic.DrawLine(drawingPen, cellOriginX, cellOriginY, cellOriginX,
+                    cellOriginY + _cell_edge_length / 2);
             }
         }
 
@@ -34,11 +34,11 @@ namespace PRIDERIO.Drawing
         {
             using (var drawingPen = new Pen(color, _line_width))
             {
-                var cellTopoligicalOriginX = (_device_position.Column + 2) * _cell_edge_length;
-                var cellTopoligicalOriginY = _cell_edge_length * _device_position.Row;
+                var cellOriginX = (_device_position.Column + 2) * _cell_edge_length;
+                var cellOriginY = _cell_edge_length * _device_position.Row;
 
-                _drawing_graphic.DrawLine(drawingPen, cellTopoligicalOriginX, cellTopoligicalOriginY, cellTopoligicalOriginX,
-                    cellTopoligicalOriginY + _cell_edge_length / 2);
+                _drawing_graphic.DrawLine(drawingPen, cellOriginX, cellOriginY, cellOriginX,
+                    cellOriginY + _cell_edge_length / 2);
             }
         }
     }

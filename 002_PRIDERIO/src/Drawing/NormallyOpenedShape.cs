@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using PRIDERIO.DeviceMap;
-using ZALVOVAN;
-using PLCEnums;
 
 namespace PRIDERIO.Drawing
 {
@@ -26,46 +24,46 @@ namespace PRIDERIO.Drawing
                 var halfFieldLength = _cell_edge_length / 10;
                 // Column is shifted by one cell, so grid column 0 starts one cell-width right of
                 // the canvas origin.
-                var cellTopoligicalOriginX = (_device_position.Column + 1) * _cell_edge_length;
-                var cellTopoligicalOriginY = _device_position.Row * _cell_edge_length;
-                var lateralLineheight = cellTopoligicalOriginY + _cell_edge_length / 2;
+                var cellOriginX = (_device_position.Column + 1) * _cell_edge_length;
+                var cellOriginY = _device_position.Row * _cell_edge_length;
+                var lateralLineheight = cellOriginY + _cell_edge_length / 2;
 
-                int bowXab, bowXa, bowYa, bowYb;
+                int x2, x1, y1, y2;
 
-                bowXa = cellTopoligicalOriginX;
-                bowXab = bowXa;
-                bowYa = lateralLineheight;
-                bowYb = bowYa;
+                x1 = cellOriginX;
+                x2 = x1;
+                y1 = lateralLineheight;
+                y2 = y1;
 
                 // Left lead runs from the cell's left edge to 2/5 of its width; with a 50-pixel
                 // cell that is x+0 to x+20.
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXa + _cell_edge_length * 2 / 5, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x1 + _cell_edge_length * 2 / 5, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 3 / 5;
-                bowXab = bowXa;
-                bowYa = lateralLineheight;
-                bowYb = bowYa;
+                x1 = cellOriginX + _cell_edge_length * 3 / 5;
+                x2 = x1;
+                y1 = lateralLineheight;
+                y2 = y1;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, cellTopoligicalOriginX + _cell_edge_length, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, cellOriginX + _cell_edge_length, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 2 / 5;
-                bowXab = bowXa;
+                x1 = cellOriginX + _cell_edge_length * 2 / 5;
+                x2 = x1;
                 // The bars span from a quarter to three quarters of the cell height, each end
                 // pulled inward by a tenth of the cell; with a 50-pixel cell that is y+17 to y+33.
-                bowYa = cellTopoligicalOriginY + halfFieldLength + _cell_edge_length / 4;
-                bowYb = cellTopoligicalOriginY - halfFieldLength + _cell_edge_length * 3 / 4;
+                y1 = cellOriginY + halfFieldLength + _cell_edge_length / 4;
+                y2 = cellOriginY - halfFieldLength + _cell_edge_length * 3 / 4;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 3 / 5;
-                bowXab = bowXa;
+                x1 = cellOriginX + _cell_edge_length * 3 / 5;
+                x2 = x1;
 
                 // Reuses the vertical ends from the left bar, so both bars always have the same
                 // length.
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
-                draw_input_io_name(cellTopoligicalOriginX, cellTopoligicalOriginY);
-                draw_io_comment(cellTopoligicalOriginX, cellTopoligicalOriginY);
+                draw_input_io_name(cellOriginX, cellOriginY);
+                draw_io_comment(cellOriginX, cellOriginY);
             }
         }
 
@@ -78,52 +76,52 @@ namespace PRIDERIO.Drawing
             using (var drawingPen = new Pen(color, _line_width))
             {
                 var halfFieldLength = _cell_edge_length / 10;
-                var cellTopoligicalOriginX = (_device_position.Column + 1) * _cell_edge_length;
-                var cellTopoligicalOriginY = _device_position.Row * _cell_edge_length;
+                var cellOriginX = (_device_position.Column + 1) * _cell_edge_length;
+                var cellOriginY = _device_position.Row * _cell_edge_length;
 
                 var drawBrush = Brushes.LightGreen;
                 int edge = 3;
                 // The fill box is the area between the two bars, widened by 3 pixels on each side.
-                var contactX = cellTopoligicalOriginX + _cell_edge_length * 2 / 5 - edge;
-                var contactWidth = cellTopoligicalOriginX + _cell_edge_length * 3 / 5 - contactX + edge;
-                var contactY = cellTopoligicalOriginY + halfFieldLength + _cell_edge_length / 4 - edge;
-                var contactHeight = cellTopoligicalOriginY - halfFieldLength + _cell_edge_length * 3 / 4 - contactY + edge;
+                var contactX = cellOriginX + _cell_edge_length * 2 / 5 - edge;
+                var contactWidth = cellOriginX + _cell_edge_length * 3 / 5 - contactX + edge;
+                var contactY = cellOriginY + halfFieldLength + _cell_edge_length / 4 - edge;
+                var contactHeight = cellOriginY - halfFieldLength + _cell_edge_length * 3 / 4 - contactY + edge;
                 // The fill is drawn before the lines, so the lines stay visible on top of it.
                 if (vals[0] == 1)
                     _drawing_graphic.FillRectangle(drawBrush, contactX, contactY, contactWidth, contactHeight);
 
-                var lateralLineheight = cellTopoligicalOriginY + _cell_edge_length / 2;
+                var lateralLineheight = cellOriginY + _cell_edge_length / 2;
 
-                int bowXab, bowXa, bowYa, bowYb;
+                int x2, x1, y1, y2;
 
-                bowXa = cellTopoligicalOriginX;
-                bowXab = bowXa;
-                bowYa = lateralLineheight;
-                bowYb = bowYa;
+                x1 = cellOriginX;
+                x2 = x1;
+                y1 = lateralLineheight;
+                y2 = y1;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXa + _cell_edge_length * 2 / 5, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x1 + _cell_edge_length * 2 / 5, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 3 / 5;
-                bowXab = bowXa;
-                bowYa = lateralLineheight;
-                bowYb = bowYa;
+                x1 = cellOriginX + _cell_edge_length * 3 / 5;
+                x2 = x1;
+                y1 = lateralLineheight;
+                y2 = y1;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, cellTopoligicalOriginX + _cell_edge_length, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, cellOriginX + _cell_edge_length, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 2 / 5;
-                bowXab = bowXa;
-                bowYa = cellTopoligicalOriginY + halfFieldLength + _cell_edge_length / 4;
-                bowYb = cellTopoligicalOriginY - halfFieldLength + _cell_edge_length * 3 / 4;
+                x1 = cellOriginX + _cell_edge_length * 2 / 5;
+                x2 = x1;
+                y1 = cellOriginY + halfFieldLength + _cell_edge_length / 4;
+                y2 = cellOriginY - halfFieldLength + _cell_edge_length * 3 / 4;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 3 / 5;
-                bowXab = bowXa;
+                x1 = cellOriginX + _cell_edge_length * 3 / 5;
+                x2 = x1;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
-                draw_input_io_name(cellTopoligicalOriginX, cellTopoligicalOriginY);
-                draw_io_comment(cellTopoligicalOriginX, cellTopoligicalOriginY);
+                draw_input_io_name(cellOriginX, cellOriginY);
+                draw_io_comment(cellOriginX, cellOriginY);
             }
         }
     }

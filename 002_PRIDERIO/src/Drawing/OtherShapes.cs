@@ -184,10 +184,10 @@ namespace PRIDERIO.Drawing
         {
             using (var pen = new Pen(color, _line_width))
             {
-                // With a 50 px edge: dx = 5, and dx05 = 2 after integer division. The plates run
+                // With a 50 px edge: dx = 5, and halfDx = 2 after integer division. The plates run
                 // from y+17 to y+32 instead of y+12 to y+37, because dx pulls each end in.
                 int dx = _cell_edge_length / 10;
-                int dx05 = dx / 2;
+                int halfDx = dx / 2;
                 int x = (_device_position.Column + 1) * _cell_edge_length;
                 int y = _device_position.Row * _cell_edge_length;
                 int x1 = x;
@@ -222,12 +222,12 @@ namespace PRIDERIO.Drawing
                     y - dx + _cell_edge_length * 3 / 4);
                 // Both arrow strokes start at mid-height, half a dx inside a plate, and meet at
                 // the bottom of the centre stroke. This forms a V pointing down.
-                x1 = x + _cell_edge_length * 2 / 5 + dx05;
+                x1 = x + _cell_edge_length * 2 / 5 + halfDx;
                 y1 = y + _cell_edge_length / 2;
                 y2 = y - dx + _cell_edge_length * 3 / 4;
                 x2 = x + _cell_edge_length / 2;
                 _drawing_graphic.DrawLine(pen, x1, y1, x2, y2);
-                x1 = x + _cell_edge_length * 3 / 5 - dx05;
+                x1 = x + _cell_edge_length * 3 / 5 - halfDx;
                 _drawing_graphic.DrawLine(pen, x1, y1, x2, y2);
                 draw_input_io_name(x, y);
                 draw_io_comment(x, y);
@@ -242,7 +242,7 @@ namespace PRIDERIO.Drawing
             using (var pen = new Pen(color, _line_width))
             {
                 int dx = _cell_edge_length / 10;
-                int dx05 = dx / 2;
+                int halfDx = dx / 2;
                 int x = (_device_position.Column + 1) * _cell_edge_length;
                 int y = _device_position.Row * _cell_edge_length;
                 int x1 = x;
@@ -272,12 +272,12 @@ namespace PRIDERIO.Drawing
                     y + dx + _cell_edge_length / 4,
                     x2,
                     y - dx + _cell_edge_length * 3 / 4);
-                x1 = x + _cell_edge_length * 2 / 5 + dx05;
+                x1 = x + _cell_edge_length * 2 / 5 + halfDx;
                 y1 = y + _cell_edge_length / 2;
                 y2 = y - dx + _cell_edge_length * 3 / 4;
                 x2 = x + _cell_edge_length / 2;
                 _drawing_graphic.DrawLine(pen, x1, y1, x2, y2);
-                x1 = x + _cell_edge_length * 3 / 5 - dx05;
+                x1 = x + _cell_edge_length * 3 / 5 - halfDx;
                 _drawing_graphic.DrawLine(pen, x1, y1, x2, y2);
                 draw_input_io_name(x, y);
                 draw_io_comment(x, y);
@@ -857,7 +857,7 @@ namespace PRIDERIO.Drawing
             using (var pen = new Pen(color, _line_width))
             {
                 int dx = _cell_edge_length / 10;
-                int dx05 = dx / 2;
+                int halfDx = dx / 2;
                 int x = (_device_position.Column + 1) * _cell_edge_length;
                 int y = _device_position.Row * _cell_edge_length;
                 int x1 = x;
@@ -882,9 +882,9 @@ namespace PRIDERIO.Drawing
 
                 // Normally Closed
                 _drawing_graphic.DrawLine(pen,
-                    x + dx05 + _cell_edge_length * 2 / 5,
+                    x + halfDx + _cell_edge_length * 2 / 5,
                     y - dx + _cell_edge_length * 3 / 4,
-                    x - dx05 + _cell_edge_length * 3 / 5,
+                    x - halfDx + _cell_edge_length * 3 / 5,
                     y + dx + _cell_edge_length / 4);
 
                 draw_input_io_name(x, y);
@@ -897,7 +897,7 @@ namespace PRIDERIO.Drawing
             using (var pen = new Pen(color, _line_width))
             {
                 int dx = _cell_edge_length / 10;
-                int dx05 = dx / 2;
+                int halfDx = dx / 2;
                 int x = (_device_position.Column + 1) * _cell_edge_length;
                 int y = _device_position.Row * _cell_edge_length;
                 int x1 = x;
@@ -942,9 +942,9 @@ namespace PRIDERIO.Drawing
 
                 // Normally Closed
                 _drawing_graphic.DrawLine(pen,
-                    x + dx05 + _cell_edge_length * 2 / 5,
+                    x + halfDx + _cell_edge_length * 2 / 5,
                     y - dx + _cell_edge_length * 3 / 4,
-                    x - dx05 + _cell_edge_length * 3 / 5,
+                    x - halfDx + _cell_edge_length * 3 / 5,
                     y + dx + _cell_edge_length / 4);
 
                 draw_input_io_name(x, y);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using PRIDERIO.DeviceMap;
 using ZALVOVAN;
-using PLCEnums;
 
 namespace PRIDERIO.Drawing
 {
@@ -23,22 +22,21 @@ namespace PRIDERIO.Drawing
         {
             using (var drawingPen = new Pen(color, CellMapPainter._line_width))
             {
-                var CellTopoligicalOriginX = (_device_position.Column + 1) * _cell_edge_length;
-                var CellTopoligicalOriginY = _device_position.Row * _cell_edge_length;
-                var lateralLineheight = CellTopoligicalOriginY + _cell_edge_length / 2;
-                int bowXa = CellTopoligicalOriginX;
-                int bowXab = bowXa;
-                int bowYa = lateralLineheight;
-                int bowYb = bowYa;
+                var cellOriginX = (_device_position.Column + 1) * _cell_edge_length;
+                var cellOriginY = _device_position.Row * _cell_edge_length;
+                var lateralLineheight = cellOriginY + _cell_edge_length / 2;
+                int x1 = cellOriginX;
+                int y1 = lateralLineheight;
+                int y2 = y1;
 
                 // The lead is only an eighth of a cell long, because the opening bracket sits at
                 // that point.
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXa+_cell_edge_length/8, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x1+_cell_edge_length/8, y2);
 
-                draw_paranthesis(CellTopoligicalOriginX, CellTopoligicalOriginY, color);
+                draw_brackets(cellOriginX, cellOriginY, color);
 
-                draw_output_io_name(CellTopoligicalOriginX, CellTopoligicalOriginY);
-                draw_io_comment(CellTopoligicalOriginX, CellTopoligicalOriginY);
+                draw_output_io_name(cellOriginX, cellOriginY);
+                draw_io_comment(cellOriginX, cellOriginY);
             }
         }
 
@@ -46,13 +44,12 @@ namespace PRIDERIO.Drawing
         {
             using (var drawingPen = new Pen(color, CellMapPainter._line_width))
             {
-                var CellTopoligicalOriginX = (_device_position.Column + 1) * _cell_edge_length;
-                var CellTopoligicalOriginY = _device_position.Row * _cell_edge_length;
-                var lateralLineheight = CellTopoligicalOriginY + _cell_edge_length / 2;
-                int bowXa = CellTopoligicalOriginX;
-                int bowXab = bowXa;
-                int bowYa = lateralLineheight;
-                int bowYb = bowYa;
+                var cellOriginX = (_device_position.Column + 1) * _cell_edge_length;
+                var cellOriginY = _device_position.Row * _cell_edge_length;
+                var lateralLineheight = cellOriginY + _cell_edge_length / 2;
+                int x1 = cellOriginX;
+                int y1 = lateralLineheight;
+                int y2 = y1;
 
                 var drawBrush = Brushes.LightGreen;
                 // vals[0] equal to 1 fills a band from a tenth of the cell width to the right
@@ -63,12 +60,12 @@ namespace PRIDERIO.Drawing
                         _cell_edge_length - _cell_edge_length / 10,
                         _cell_edge_length / 3);
                 // The lead and brackets are drawn after the fill so that they stay on top of it.
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXa + _cell_edge_length / 8, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x1 + _cell_edge_length / 8, y2);
 
-                draw_paranthesis(CellTopoligicalOriginX, CellTopoligicalOriginY, color);
+                draw_brackets(cellOriginX, cellOriginY, color);
 
-                draw_output_io_name(CellTopoligicalOriginX, CellTopoligicalOriginY);
-                draw_io_comment(CellTopoligicalOriginX, CellTopoligicalOriginY);
+                draw_output_io_name(cellOriginX, cellOriginY);
+                draw_io_comment(cellOriginX, cellOriginY);
             }
         }
 
@@ -76,7 +73,7 @@ namespace PRIDERIO.Drawing
         /// The opening bracket is shifted left by a third of its measured width so it meets the
         /// lead line; the closing bracket sits a tenth of a cell before the right edge.
         /// </summary>
-        private static void draw_paranthesis(int x, int y, Color color)
+        private static void draw_brackets(int x, int y, Color color)
         {
             string s = "[", s1 = "]";
             var largeSymbolFont = _cell_edge_length / _font_scale;

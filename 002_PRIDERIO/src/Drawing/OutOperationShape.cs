@@ -37,11 +37,11 @@ namespace PRIDERIO.Drawing
                         // operand names vertically.
                         SizeF nameSize = _drawing_graphic.MeasureString("A", font);
 
-                        var CellTopoligicalOriginX = (_device_position.Column + 1) * _cell_edge_length;
-                        var CellTopoligicalOriginY = _device_position.Row * _cell_edge_length;
+                        var cellOriginX = (_device_position.Column + 1) * _cell_edge_length;
+                        var cellOriginY = _device_position.Row * _cell_edge_length;
                         string functionName = PLCUtilities.GetFunctionName(_instruction);
 
-                        draw_function_name(CellTopoligicalOriginX, CellTopoligicalOriginY, functionName, font, drawBrush, nameSize, drawingPen);
+                        draw_function_name(cellOriginX, cellOriginY, functionName, font, drawBrush, nameSize, drawingPen);
 
                         var operands = PLCUtilities.GetOperands(_instruction);
 
@@ -50,9 +50,9 @@ namespace PRIDERIO.Drawing
                         // Word_IN and Word_OUT instructions give each operand one cell; every
                         // other type gives each operand two cells.
                         if (instType == InstructionType.Word_OUT || instType == InstructionType.Word_IN)
-                            draw_word_operands(CellTopoligicalOriginX, CellTopoligicalOriginY, operands, nameSize, font, drawBrush, drawingPen);
+                            draw_word_operands(cellOriginX, cellOriginY, operands, nameSize, font, drawBrush, drawingPen);
                         else
-                            draw_double_word_operands(CellTopoligicalOriginX, CellTopoligicalOriginY, operands, nameSize, font, drawBrush, drawingPen);
+                            draw_double_word_operands(cellOriginX, cellOriginY, operands, nameSize, font, drawBrush, drawingPen);
                     }
         }
 
@@ -70,20 +70,20 @@ namespace PRIDERIO.Drawing
                     {
                         SizeF nameSize = _drawing_graphic.MeasureString("A", font);
 
-                        var CellTopoligicalOriginX = (_device_position.Column + 1) * _cell_edge_length;
-                        var CellTopoligicalOriginY = _device_position.Row * _cell_edge_length;
+                        var cellOriginX = (_device_position.Column + 1) * _cell_edge_length;
+                        var cellOriginY = _device_position.Row * _cell_edge_length;
                         string functionName = PLCUtilities.GetFunctionName(_instruction);
 
-                        draw_function_name(CellTopoligicalOriginX, CellTopoligicalOriginY, functionName, font, drawBrush, nameSize, drawingPen);
+                        draw_function_name(cellOriginX, cellOriginY, functionName, font, drawBrush, nameSize, drawingPen);
 
                         var operands = PLCUtilities.GetOperands(_instruction);
 
                         var instType = PLCUtilities.GetInstructionType(_instruction);
 
                         if (instType == InstructionType.Word_OUT || instType == InstructionType.Word_IN)
-                            draw_word_operands_debug(CellTopoligicalOriginX, CellTopoligicalOriginY, operands, nameSize, font, drawBrush, drawingPen, vals);
+                            draw_word_operands_debug(cellOriginX, cellOriginY, operands, nameSize, font, drawBrush, drawingPen, vals);
                         else
-                            draw_double_word_operands_debug(CellTopoligicalOriginX, CellTopoligicalOriginY, operands, nameSize, font, drawBrush, drawingPen, vals);
+                            draw_double_word_operands_debug(cellOriginX, cellOriginY, operands, nameSize, font, drawBrush, drawingPen, vals);
                     }
         }
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
 using PRIDERIO.DeviceMap;
-using ZALVOVAN;
-using PLCEnums;
 
 namespace PRIDERIO.Drawing
 {
@@ -25,62 +23,62 @@ namespace PRIDERIO.Drawing
             {
                 var halfFieldLength = _cell_edge_length / 10;
                 var leadingEdge = halfFieldLength / 2;
-                var cellTopoligicalOriginX = (_device_position.Column + 1) * _cell_edge_length;
-                var cellTopoligicalOriginY = _device_position.Row * _cell_edge_length;
-                var lateralLineheight = cellTopoligicalOriginY + _cell_edge_length / 2;
-                int bowXa, bowXab, bowYa, bowYb;
+                var cellOriginX = (_device_position.Column + 1) * _cell_edge_length;
+                var cellOriginY = _device_position.Row * _cell_edge_length;
+                var lateralLineheight = cellOriginY + _cell_edge_length / 2;
+                int x1, x2, y1, y2;
 
-                bowXa = cellTopoligicalOriginX;
-                bowXab = bowXa;
-                bowYa = lateralLineheight;
-                bowYb = bowYa;
+                x1 = cellOriginX;
+                x2 = x1;
+                y1 = lateralLineheight;
+                y2 = y1;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXa + _cell_edge_length * 2 / 5, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x1 + _cell_edge_length * 2 / 5, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 3 / 5;
-                bowXab = bowXa;
-                bowYa = lateralLineheight;
-                bowYb = bowYa;
+                x1 = cellOriginX + _cell_edge_length * 3 / 5;
+                x2 = x1;
+                y1 = lateralLineheight;
+                y2 = y1;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, cellTopoligicalOriginX + _cell_edge_length, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, cellOriginX + _cell_edge_length, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 2 / 5;
-                bowXab = bowXa;
-                bowYa = cellTopoligicalOriginY + halfFieldLength + _cell_edge_length / 4;
-                bowYb = cellTopoligicalOriginY - halfFieldLength + _cell_edge_length * 3 / 4;
+                x1 = cellOriginX + _cell_edge_length * 2 / 5;
+                x2 = x1;
+                y1 = cellOriginY + halfFieldLength + _cell_edge_length / 4;
+                y2 = cellOriginY - halfFieldLength + _cell_edge_length * 3 / 4;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 3 / 5;
-                bowXab = bowXa;
+                x1 = cellOriginX + _cell_edge_length * 3 / 5;
+                x2 = x1;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
                 // The centre bar is at half the cell width, between the side bars at 2/5 and 3/5.
-                bowXa = cellTopoligicalOriginX + _cell_edge_length / 2;
-                bowXab = bowXa;
-                bowYa = cellTopoligicalOriginY + halfFieldLength + _cell_edge_length / 4;
-                bowYb = cellTopoligicalOriginY - halfFieldLength + _cell_edge_length * 3 / 4;
+                x1 = cellOriginX + _cell_edge_length / 2;
+                x2 = x1;
+                y1 = cellOriginY + halfFieldLength + _cell_edge_length / 4;
+                y2 = cellOriginY - halfFieldLength + _cell_edge_length * 3 / 4;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
                 // The arrowhead's two strokes start at mid-height and meet at the top of the
                 // centre bar.
-                bowYa = cellTopoligicalOriginY + _cell_edge_length / 2;
-                bowYb = cellTopoligicalOriginY + halfFieldLength + _cell_edge_length / 4;
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 2 / 5 + leadingEdge;
-                bowXab = cellTopoligicalOriginX + _cell_edge_length / 2;
+                y1 = cellOriginY + _cell_edge_length / 2;
+                y2 = cellOriginY + halfFieldLength + _cell_edge_length / 4;
+                x1 = cellOriginX + _cell_edge_length * 2 / 5 + leadingEdge;
+                x2 = cellOriginX + _cell_edge_length / 2;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
                 // The right stroke reuses the tip and the base height from the left stroke, which
                 // mirrors it about the centre bar.
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 3 / 5 - leadingEdge;
+                x1 = cellOriginX + _cell_edge_length * 3 / 5 - leadingEdge;
                 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
                 
-                draw_input_io_name(cellTopoligicalOriginX, cellTopoligicalOriginY);
-                draw_io_comment(cellTopoligicalOriginX, cellTopoligicalOriginY);
+                draw_input_io_name(cellOriginX, cellOriginY);
+                draw_io_comment(cellOriginX, cellOriginY);
             }
         }
 
@@ -94,57 +92,57 @@ namespace PRIDERIO.Drawing
             {
                 var halfFieldLength = _cell_edge_length / 10;
                 var leadingEdge = halfFieldLength / 2;
-                var cellTopoligicalOriginX = (_device_position.Column + 1) * _cell_edge_length;
-                var cellTopoligicalOriginY = _device_position.Row * _cell_edge_length;
-                var lateralLineheight = cellTopoligicalOriginY + _cell_edge_length / 2;
-                int bowXa, bowXab, bowYa, bowYb;
+                var cellOriginX = (_device_position.Column + 1) * _cell_edge_length;
+                var cellOriginY = _device_position.Row * _cell_edge_length;
+                var lateralLineheight = cellOriginY + _cell_edge_length / 2;
+                int x1, x2, y1, y2;
 
-                bowXa = cellTopoligicalOriginX;
-                bowXab = bowXa;
-                bowYa = lateralLineheight;
-                bowYb = bowYa;
+                x1 = cellOriginX;
+                x2 = x1;
+                y1 = lateralLineheight;
+                y2 = y1;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXa + _cell_edge_length * 2 / 5, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x1 + _cell_edge_length * 2 / 5, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 3 / 5;
-                bowXab = bowXa;
-                bowYa = lateralLineheight;
-                bowYb = bowYa;
+                x1 = cellOriginX + _cell_edge_length * 3 / 5;
+                x2 = x1;
+                y1 = lateralLineheight;
+                y2 = y1;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, cellTopoligicalOriginX + _cell_edge_length, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, cellOriginX + _cell_edge_length, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 2 / 5;
-                bowXab = bowXa;
-                bowYa = cellTopoligicalOriginY + halfFieldLength + _cell_edge_length / 4;
-                bowYb = cellTopoligicalOriginY - halfFieldLength + _cell_edge_length * 3 / 4;
+                x1 = cellOriginX + _cell_edge_length * 2 / 5;
+                x2 = x1;
+                y1 = cellOriginY + halfFieldLength + _cell_edge_length / 4;
+                y2 = cellOriginY - halfFieldLength + _cell_edge_length * 3 / 4;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 3 / 5;
-                bowXab = bowXa;
+                x1 = cellOriginX + _cell_edge_length * 3 / 5;
+                x2 = x1;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length / 2;
-                bowXab = bowXa;
-                bowYa = cellTopoligicalOriginY + halfFieldLength + _cell_edge_length / 4;
-                bowYb = cellTopoligicalOriginY - halfFieldLength + _cell_edge_length * 3 / 4;
+                x1 = cellOriginX + _cell_edge_length / 2;
+                x2 = x1;
+                y1 = cellOriginY + halfFieldLength + _cell_edge_length / 4;
+                y2 = cellOriginY - halfFieldLength + _cell_edge_length * 3 / 4;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
-                bowYa = cellTopoligicalOriginY + _cell_edge_length / 2;
-                bowYb = cellTopoligicalOriginY + halfFieldLength + _cell_edge_length / 4;
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 2 / 5 + leadingEdge;
-                bowXab = cellTopoligicalOriginX + _cell_edge_length / 2;
+                y1 = cellOriginY + _cell_edge_length / 2;
+                y2 = cellOriginY + halfFieldLength + _cell_edge_length / 4;
+                x1 = cellOriginX + _cell_edge_length * 2 / 5 + leadingEdge;
+                x2 = cellOriginX + _cell_edge_length / 2;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
-                bowXa = cellTopoligicalOriginX + _cell_edge_length * 3 / 5 - leadingEdge;
+                x1 = cellOriginX + _cell_edge_length * 3 / 5 - leadingEdge;
 
-                _drawing_graphic.DrawLine(drawingPen, bowXa, bowYa, bowXab, bowYb);
+                _drawing_graphic.DrawLine(drawingPen, x1, y1, x2, y2);
 
-                draw_input_io_name(cellTopoligicalOriginX, cellTopoligicalOriginY);
-                draw_io_comment(cellTopoligicalOriginX, cellTopoligicalOriginY);
+                draw_input_io_name(cellOriginX, cellOriginY);
+                draw_io_comment(cellOriginX, cellOriginY);
             }
         }
     }

@@ -20,12 +20,12 @@ namespace PRIDERIO.Drawing
             {
                 // Column+2 places the link on the right edge of the cell that Column+1 starts,
                 // between that element and the next one.
-                var cellTopoligicalOriginX = (_device_position.Column + 2) * _cell_edge_length;
-                var cellTopoligicalOriginY = _device_position.Row * _cell_edge_length + _cell_edge_length / 2;
+                var cellOriginX = (_device_position.Column + 2) * _cell_edge_length;
+                var cellOriginY = _device_position.Row * _cell_edge_length + _cell_edge_length / 2;
 
                 // The line is one full cell long, so it spans exactly two row centres.
-                _drawing_graphic.DrawLine(drawingPen, cellTopoligicalOriginX, cellTopoligicalOriginY, cellTopoligicalOriginX,
-                    cellTopoligicalOriginY + _cell_edge_length);
+                _drawing_graphic.DrawLine(drawingPen, cellOriginX, cellOriginY, cellOriginX,
+                    cellOriginY + _cell_edge_length);
             }
         }
 
@@ -33,11 +33,11 @@ namespace PRIDERIO.Drawing
         {
             using (var drawingPen = new Pen(color, _line_width))
             {
-                var cellTopoligicalOriginX = (_device_position.Column + 2) * _cell_edge_length;
-                var cellTopoligicalOriginY = _device_position.Row * _cell_edge_length + _cell_edge_length / 2;
+                var cellOriginX = (_device_position.Column + 2) * _cell_edge_length;
+                var cellOriginY = _device_position.Row * _cell_edge_length + _cell_edge_length / 2;
 
-                _drawing_graphic.DrawLine(drawingPen, cellTopoligicalOriginX, cellTopoligicalOriginY, cellTopoligicalOriginX,
-                    cellTopoligicalOriginY + _cell_edge_length);
+                _drawing_graphic.DrawLine(drawingPen, cellOriginX, cellOriginY, cellOriginX,
+                    cellOriginY + _cell_edge_length);
             }
         }
     }
