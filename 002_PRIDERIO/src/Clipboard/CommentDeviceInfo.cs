@@ -1,7 +1,6 @@
 namespace PRIDERIO.Clipboard
 {
     using PRIDERIO.Others;
-    using PLCEnums;
 
     /// <summary>
     /// Represents a low level device comment.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using PRIDERIO.DeviceMap;
 using PRIDERIO.Others;
 using PRIDERIO.Utilities;
-using ZALVOVAN;
 using PLCEnums;
 
 namespace PRIDERIO.Compiler

@@ -1,8 +1,3 @@
-using System.Windows.Forms;
-
-using PRIDERIO.Connectors.Modules;
-using PRIDERIO.Utilities;
-
 namespace PRIDERIO.Compiler
 {
     /// <summary>

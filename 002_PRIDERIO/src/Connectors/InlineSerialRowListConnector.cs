@@ -85,8 +85,8 @@ namespace PRIDERIO.Connectors
                     // trailing link to the matching shifted column.
                     if (extendRowList[row].VerticalLinkAt(col + step - 1))
                     {
-                        var ppp = c + step - 1;
-                        sourceRowList[r].InsertVerticalLink(ppp);
+                        var linkColumn = c + step - 1;
+                        sourceRowList[r].InsertVerticalLink(linkColumn);
                     }
                     // A wide device advances col by its width, so its inner cells are never read
                     // as devices.

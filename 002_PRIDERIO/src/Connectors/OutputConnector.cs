@@ -1,5 +1,4 @@
 using PRIDERIO.DeviceMap;
-using PRIDERIO.Utilities;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -28,7 +27,7 @@ namespace PRIDERIO.Connectors
             int rowIndex = cellMapPosition.Row;
             int columnIndex = cellMapPosition.Column;
 
-            var outputRowIndex = findRowForOuput(returnRowList, rowIndex);
+            var outputRowIndex = findRowForOutput(returnRowList, rowIndex);
             // -1 means every row from the given row down has its last column filled, so a new row
             // is appended.
             if (outputRowIndex < 0)
@@ -81,7 +80,7 @@ namespace PRIDERIO.Connectors
             return returnRowList;
         }
 
-        private int findRowForOuput(IReadOnlyList<RowInfo> returnRowList, int rowIndex)
+        private int findRowForOutput(IReadOnlyList<RowInfo> returnRowList, int rowIndex)
         {
             for (var idx = rowIndex; idx < sourceRowList.Count; idx++)
             {

@@ -2,7 +2,6 @@ using PRIDERIO.DeviceMap;
 using PRIDERIO.Utilities;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace PRIDERIO.Connectors
 {

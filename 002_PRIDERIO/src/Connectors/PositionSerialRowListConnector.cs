@@ -105,8 +105,8 @@ namespace PRIDERIO.Connectors
                     // shifted cell, so links on wide devices stay aligned.
                     if (extendRowList[row].VerticalLinkAt(col + step - 1))
                     {
-                        var ppp = c + step - 1;
-                        sourceRowList[r].InsertVerticalLink(ppp);
+                        var linkColumn = c + step - 1;
+                        sourceRowList[r].InsertVerticalLink(linkColumn);
                     }
                     col += step;
                 }

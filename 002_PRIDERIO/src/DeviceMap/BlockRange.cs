@@ -1,5 +1,4 @@
 using System;
-using PLCEnums;
 
 namespace PRIDERIO.DeviceMap
 {

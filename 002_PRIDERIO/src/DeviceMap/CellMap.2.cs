@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Forms;
 using System.Linq;
 using ZALVOVAN;
-using Newtonsoft.Json;
 
 namespace PRIDERIO.DeviceMap
 {
@@ -323,7 +321,7 @@ namespace PRIDERIO.DeviceMap
             return deviceToDelete;
         }
 
-        public void UpdateDeviceSate(int col, bool value)
+        public void UpdateDeviceState(int col, bool value)
         {
             _cells[col].SetDeviceState(value);
         }

@@ -1,8 +1,5 @@
-using ZALVOVAN;
-using PLCEnums;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace PRIDERIO.DeviceMap
 {
@@ -463,7 +460,7 @@ namespace PRIDERIO.DeviceMap
         {
             validate_position_argument(position);
             // No range check on the row; a row past the end throws from the list.
-            _row_list[position.Row].UpdateDeviceSate(position.Column, value);
+            _row_list[position.Row].UpdateDeviceState(position.Column, value);
         }
         private static void validate_position_argument(CellMapPosition position)
         {

@@ -1,4 +1,3 @@
-using PLCEnums;
 using System;
 
 namespace PRIDERIO.DeviceMap

@@ -1,6 +1,5 @@
 using PRIDERIO.FindReplace;
 using ZALVOVAN;
-using System;
 
 namespace PRIDERIO.Editing
 {

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using ZALVOVAN;
 using OperandFinder;
-using System.Linq;
 
 namespace PRIDERIO.FindReplace
 {
@@ -484,10 +483,10 @@ namespace PRIDERIO.FindReplace
         public string Replace(string newWord)
         {
 
-            var wordIndicies = find_original_word_indices();
-            if (wordIndicies.Count != 0)
+            var wordIndices = find_original_word_indices();
+            if (wordIndices.Count != 0)
             {
-                var firstIndex = wordIndicies[0];
+                var firstIndex = wordIndices[0];
                 // string.Replace changes every occurrence inside that one word. For example,
                 // replacing "X1" in "X1X1" changes both occurrences.
                 _instruction_words[firstIndex] = _instruction_words[firstIndex].Replace(_original_word, newWord);
@@ -503,10 +502,10 @@ namespace PRIDERIO.FindReplace
         public string Replace(string newWord, int index)
         {
 
-            var wordIndicies = find_original_word_indices(index);
-            if (wordIndicies.Count != 0)
+            var wordIndices = find_original_word_indices(index);
+            if (wordIndices.Count != 0)
             {
-                var firstIndex = wordIndicies[0];
+                var firstIndex = wordIndices[0];
                 _instruction_words[firstIndex] = _instruction_words[firstIndex].Replace(_original_word, newWord);
             }
             return string.Join("\t", _instruction_words);
@@ -514,10 +513,10 @@ namespace PRIDERIO.FindReplace
 
         public string ReplaceAll(string replaceElement)
         {
-            var wordIndicies = find_original_word_indices();
-            if (wordIndicies.Count != 0)
+            var wordIndices = find_original_word_indices();
+            if (wordIndices.Count != 0)
             {
-                foreach (var key in wordIndicies)
+                foreach (var key in wordIndices)
                 {
                     _instruction_words[key] = _instruction_words[key].Replace(_original_word, replaceElement);
                 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using PRIDERIO.DeviceMap;
 using Newtonsoft.Json;
 
 namespace PRIDERIO.OpenSave

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using PRIDERIO.Clipboard;
 using PRIDERIO.DeviceMap;
-using PLCEnums;
 
 namespace PRIDERIO.OpenSave
 {

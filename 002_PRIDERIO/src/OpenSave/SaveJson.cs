@@ -1,7 +1,6 @@
 using System;
 using PRIDERIO.DeviceMap;
 using ZALVOVAN;
-using Newtonsoft.Json;
 using PLCEnums;
 
 namespace PRIDERIO.OpenSave

@@ -4,7 +4,6 @@ namespace PRIDERIO.OpenSave
     using PRIDERIO.Operands;
     using ZALVOVAN;
     using PLCEnums;
-    using System;
     using System.Collections.Generic;
 
     /// <summary>

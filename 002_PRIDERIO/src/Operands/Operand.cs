@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace PRIDERIO.Operands
 {
@@ -29,7 +28,7 @@ namespace PRIDERIO.Operands
         /// </summary>
         public override void SetValue(int value)
         {
-            _contact_state = value != 0 ? true : false;
+            _contact_state = value != 0;
         }
     }
 
@@ -58,17 +57,17 @@ namespace PRIDERIO.Operands
         private static bool is_bit_input(PLCEnums.IOType ioType)
         {
             // The IOType is treated as bit flags. Any overlap with the mask counts as a match.
-            return (((int)ioType & 0xE000FF) != 0);
+            return ((ioType & PLCEnums.IOType.ContactArea) != 0);
         }
         private static bool is_register(PLCEnums.IOType ioType)
         {
-            return (((int)ioType & 0x1C00) != 0);
+            return ((ioType & PLCEnums.IOType.RegisterArea) != 0);
         }
 
 
 
         /// <summary>
-        /// Operaand name
+        /// Operand name
         /// </summary>
         public string Name { get; protected set; }
         public PLCEnums.IOType OPType { get; protected set; }

@@ -1,5 +1,3 @@
-using System;
-
 namespace PRIDERIO.Others
 {
     public class FileActionInfo

@@ -11,10 +11,10 @@ namespace PRIDERIO.Others
     {
         public InlineOperationDeviceMaker(string instructionString)
         {
-            modifiy_inline_operation_instruction(instructionString);
+            modify_inline_operation_instruction(instructionString);
         }
 
-        private void modifiy_inline_operation_instruction(string instructionString)
+        private void modify_inline_operation_instruction(string instructionString)
         {            
             string functionName = PLCUtilities.GetFunctionName(instructionString);
             string sign = PLCUtilities.ExtractSignFromInlineComparison(functionName);

@@ -24,8 +24,8 @@ namespace PRIDERIO.Others
             using(var fs = File.OpenRead(_path))
             {
                 // Only the types a saved CellMap is made of are built from the file.
-                var binserializer = new BinaryFormatter { Binder = new CellMapBinder() };
-                var cellMap = binserializer.Deserialize(fs) as CellMap;
+                var binSerializer = new BinaryFormatter { Binder = new CellMapBinder() };
+                var cellMap = binSerializer.Deserialize(fs) as CellMap;
                 if(cellMap == null)
                 {
                     throw new FileLoadException("Corrupted saved file!");

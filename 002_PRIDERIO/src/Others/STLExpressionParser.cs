@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using ZALVOVAN;
 
 namespace PRIDERIO.Others
@@ -71,7 +70,7 @@ namespace PRIDERIO.Others
                         continue;
 
                     case PLCEnums.DeviceType.OutputCoil:
-                        NBlockNode outputNode = createOuputCoilNode(varName, instructionString);
+                        NBlockNode outputNode = createOutputCoilNode(varName, instructionString);
                         currentNode = createOutNode(currentNode, outputNode);
                         continue;
 
@@ -214,7 +213,7 @@ namespace PRIDERIO.Others
             };
         }
 
-        private static NBlockNode createOuputCoilNode(string varName, string instructionString)
+        private static NBlockNode createOutputCoilNode(string varName, string instructionString)
         {
             return new NBlockNode(BlockType.OUTPUT_BLOCK, varName)
             {

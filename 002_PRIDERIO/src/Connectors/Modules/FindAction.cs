@@ -1,8 +1,3 @@
-using System.Windows.Forms;
-
-using PRIDERIO.Others;
-using PRIDERIO.Compiler;
-
 namespace PRIDERIO.Connectors.Modules
 {
     public enum FindAction

@@ -1,7 +1,3 @@
-using System.Windows.Forms;
-
-using PRIDERIO.Drawing;
-
 namespace PRIDERIO.Connectors.Modules
 {
     enum FormTask

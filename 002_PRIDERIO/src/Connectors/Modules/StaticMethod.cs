@@ -1,8 +1,4 @@
-using System.Media;
 using System.CodeDom.Compiler;
-using System.Resources;
-using System.Windows.Forms;
-using ZALVOVAN;
 
 namespace PRIDERIO.Connectors.Modules
 {
